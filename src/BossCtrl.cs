@@ -145,8 +145,8 @@ public class BossCtrl : MonoBehaviour {
             temp *= 2;
         }
 
-        // Score and life both use the mad-adjusted hurt.
-        GameObject.Find("Canvas").GetComponent<UICtrl>().AddScore(hurt);
+        // The score takes temp (doubled under the double buff); life takes the mad-adjusted hurt.
+        GameObject.Find("Canvas").GetComponent<UICtrl>().AddScore(temp);
 
         bossLife -= hurt;
         // Clamped at zero so the life bar never shows a negative value.

@@ -10,6 +10,15 @@ using DG.Tweening;
 public class DataCtrl
 {
     /// <summary>
+    /// Saved unlock state of a vehicle; LOCK is the default when nothing is saved.
+    /// </summary>
+    public enum CARSTATE
+    {
+        LOCK = 0,
+        UNLOCK = 1
+    }
+
+    /// <summary>
     /// Created lazily on first access to Instance and kept for the life of the process.
     /// </summary>
     private static DataCtrl dataInstance = null;
@@ -938,9 +947,9 @@ public class DataCtrl
     /*
      * 获取解锁状态
      */ 
-    public int GetCarState(int carNum)
+    public CARSTATE GetCarState(int carNum)
     {
-        return PlayerPrefs.GetInt(DataObject.CARSTATE + carNum, 0);
+        return (CARSTATE)PlayerPrefs.GetInt(DataObject.CARSTATE + carNum, 0);
     }
     
     /*

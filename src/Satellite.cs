@@ -54,7 +54,7 @@ public class Satellite : MonoBehaviour {
             temp *= 2;
         }
 
-        GameObject.Find("Canvas").GetComponent<UICtrl>().AddScore(hurt);
+        GameObject.Find("Canvas").GetComponent<UICtrl>().AddScore(temp);
 
         life -= hurt;
         if (life <= 0) {

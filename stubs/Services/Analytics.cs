@@ -1,0 +1,13 @@
+// Stand-in for the analytics SDK: each event is a printed line.
+using UnityEngine;
+
+namespace AdNetwork
+{
+    public static class Analytics
+    {
+        public static void LogEvent(string name, string value = null)
+        {
+            Debug.Log(value == null ? "Analytics: " + name : "Analytics: " + name + " " + value);
+        }
+    }
+}
