@@ -159,7 +159,8 @@ public static class Commands
     }
 
     /// <summary>
-    /// Prints every active Text and TextMesh: its path and text (a TextMesh with its position).
+    /// Prints every active Text and TextMesh: its path and text (a TextMesh with its position), each
+    /// image filled in part, then the vehicle.
     /// </summary>
     static void Show(TextWriter output)
     {
@@ -177,6 +178,24 @@ public static class Commands
                 output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} @ ({1:0.###}, {2:0.###}, {3:0.###}): {4}",
                     PathOf(go), p.x, p.y, p.z, (mesh.text ?? "").Replace("\n", "\\n")));
             }
+            // Bars and timers are images filled in part (life bar, buff timers).
+            Image image = go.GetComponent<Image>();
+            if (image != null && image.fillAmount < 1)
+            {
+                output.WriteLine(string.Format(CultureInfo.InvariantCulture, "{0} fill: {1:0.##}", PathOf(go), image.fillAmount));
+            }
+        }
+        // The vehicle has no text: its place and the shots in flight (bullets, bombs layer 21, beams layer 22).
+        GameObject car = Find("Character");
+        if (car != null)
+        {
+            int[] shots = new int[3];
+            foreach (Bullet b in Host.AllObjects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Bullet>()).Where(b => b != null))
+            {
+                shots[b.gameObject.layer == 21 ? 1 : b.gameObject.layer == 22 ? 2 : 0]++;
+            }
+            output.WriteLine(string.Format(CultureInfo.InvariantCulture, "Character @ ({0:0.###}, {1:0.###}): bullets {2}, bombs {3}, beams {4}",
+                car.transform.position.x, car.transform.position.y, shots[0], shots[1], shots[2]));
         }
     }
 

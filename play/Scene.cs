@@ -287,8 +287,12 @@ public static class Scene
         BossCtrl boss = New("BossObject").AddComponent<BossCtrl>();
         boss.satellite = New("Satellite", prefabs);
         boss.satellite.tag = "Satellite";
-        boss.satellite.AddComponent<Satellite>();
+        Satellite sat = boss.satellite.AddComponent<Satellite>();
+        sat.numObj = New("numObj", boss.satellite);
+        sat.numObj.AddComponent<TextMesh>();
         Sphere(boss.satellite, 0.06f, 0).isTrigger = true;
+        // Bullets carry no Rigidbody, so the bosses' triggers need a kinematic one to meet them.
+        boss.satellite.AddComponent<Rigidbody>().isKinematic = true;
         boss.bossList = new GameObject[6];
         for (int i = 0; i < 6; i++)
         {
@@ -296,6 +300,7 @@ public static class Scene
             b.tag = "Boss";
             b.AddComponent<Boss>();
             Sphere(b, 0.15f, 0).isTrigger = true;
+            b.AddComponent<Rigidbody>().isKinematic = true;
         }
     }
 

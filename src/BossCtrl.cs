@@ -189,6 +189,8 @@ public class BossCtrl : MonoBehaviour {
 
                     var particle = ParticlePool.Instance.GetPooledObject(boss.transform.position, 0, 2);
                     particle.SetActive(true);
+                    // Its shrink skill ends with it, or its buff card and effect stay on.
+                    boss.GetComponent<Boss>().SetScaled(false);
                     Destroy(boss);
 
                     // The new pool is the original total times config param1 times 2, shared by

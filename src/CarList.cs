@@ -22,7 +22,6 @@ public class CarList : MonoBehaviour
     void Start()
     {
         tips.text = DataCtrl.Instance.localizationData.tapContinue;
-        animState = -1;
         selected.SetActive(false);
         // Update re-anchors the frame on cars[currCar] every frame, so this early placement is
         // corrected once currCar is loaded below.

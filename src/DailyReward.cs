@@ -107,7 +107,7 @@ public class DailyReward : MonoBehaviour
     private void ShowDaily()
     {
         Localization text = DataCtrl.Instance.localizationData;
-        dayText.text = text.day + " " + (DataCtrl.Instance.dailyReward + 1);
+        dayText.text = UtilsCtrl.Instance.GetLocalizeData(text.day, DataCtrl.Instance.dailyReward + 1);
         awardText.text = "X " + UtilsCtrl.Instance.FormatNum(GetAwardCoins());
         if (DataCtrl.Instance.lastSignInTime == DateTime.Now.ToString("yyyy-MM-dd"))
         {

@@ -43,6 +43,7 @@ public class OverPanel : MonoBehaviour {
             // A chest index of zero or more plus a ready ad shows the chest screen instead of the
             // summary.
             if (chest >= 0 && SdkCtrl.Instance.IsRewardAdsReady()) {
+                gameObject.SetActive(true);
                 pauseObj.SetActive(false);
                 overObj.SetActive(false);
                 chestObj.GetComponent<Chest>().Init(chest);

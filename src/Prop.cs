@@ -32,10 +32,13 @@ public class Prop : MonoBehaviour {
                 EnemysPool.Instance.ice();
             break;
             case (int)PropIds.PROP_BOOM:
-                // A bomb clears every live enemy through the pool, with a screen shake.
+                // A bomb clears every live enemy through the pool, with a screen shake, and empties
+                // the live counts that would otherwise keep new balls from spawning.
                 ShakeCtrl.Instance.Shake(ShakeType.BG, new Vector3(-0.2f, 0.2f, 0.0f), 10);
                 ParticlePool.Instance.Boom();
                 EnemysPool.Instance.boomClear();
+                GameObject.Find("ScriptsMgr").GetComponent<MyGame>().SetEnemyKilled(true);
+                GameObject.Find("ScriptsMgr").GetComponent<MyGame>().SetEnemyNumKilled(0, true);
             break;
             case (int)PropIds.PROP_MAD:
                 GameObject.Find("PropPool").GetComponent<PropObject>().Mad();

@@ -536,6 +536,7 @@ public class UICtrl : MonoBehaviour
                 // In endless mode the counter resets and the next stage starts here, inside what
                 // reads as a check.
                 enemySmallAmount = 0;
+                isFirstGame = false;
                 GotoNextStage();
             }
             return isReach;

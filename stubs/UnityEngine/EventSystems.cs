@@ -27,7 +27,8 @@ namespace UnityEngine.EventSystems
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
             GameObject ui = Host.PointerObject;
-            if (ui != null)
+            // As Unity's raycasters, a hidden UI object is not hit.
+            if (ui != null && ui.activeInHierarchy)
             {
                 raycastResults.Add(new RaycastResult { gameObject = ui });
             }

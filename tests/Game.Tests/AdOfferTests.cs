@@ -1,0 +1,178 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AdOfferTests
+{
+    const string P = "Canvas/StartObject/OverPanel/";
+
+    static bool On(string path)
+    {
+        GameObject go = Commands.Find(path);
+        return go != null && go.activeInHierarchy;
+    }
+
+    static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
+    static UICtrl Ui { get { return GameObject.Find("Canvas").GetComponent<UICtrl>(); } }
+
+    static bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.25f)
+        {
+            GameSession.Run("wait 0.25");
+        }
+        return done();
+    }
+
+    static string NewPrefs(string lines)
+    {
+        string path = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(path, lines);
+        return path;
+    }
+
+    static string Saved(string key)
+    {
+        string line = File.ReadAllLines(GameSession.PrefsPath).FirstOrDefault(l => l.StartsWith(key + "\t"));
+        return line == null ? null : line.Split('\t')[2];
+    }
+
+    // Only chest id (none if negative) is offered.
+    static void OnlyChest(int id)
+    {
+        for (int i = 0; i < DataCtrl.Instance.chestRewards.Count; i++)
+        {
+            ChestReward c = DataCtrl.Instance.chestRewards[i];
+            c.rate = c.rewardId == id ? 1 : 0;
+            DataCtrl.Instance.chestRewards[i] = c;
+        }
+    }
+
+    // Starts a round with the vehicle still, so the first ball that falls on it hits.
+    static void RoundUntilHit()
+    {
+        GameSession.Run("press 540 1000\nrelease");
+        Assert.True(Until(() => On(P + "Revive"), 20));
+    }
+
+    [Fact]
+    public void HitOpensReviveCountdownAndReviveAdResumesOnClearedField()
+    {
+        GameSession.Start();
+        RoundUntilHit();
+        Assert.Equal(GameStatus.GAMEPAUSE, Status);
+        string shown = GameSession.Run("wait 1.1\nshow");
+        Assert.Contains(P + "Revive/reviveTime: 4", shown);
+
+        string log = GameSession.Run("click " + P + "Revive Reveie\nwait 0.017");
+        Assert.Contains("rewarded ad shown", log);
+        Assert.False(On("Canvas/StartObject/OverPanel"));
+        Assert.Equal(GameStatus.GAMING, Status);
+        Assert.DoesNotContain(Host.AllObjects, g => g.activeInHierarchy && g.GetComponent<Enemy>() != null);
+        Assert.Equal("1", Saved(DataObject.VIDEOADSAMOUNT));
+    }
+
+    // After a revive the panel is hidden; the second hit goes straight to OVER, whose chest must show.
+    [Fact]
+    public void ChestAfterSecondHitOpensThroughItsClipAndGrantsThenOverScreen()
+    {
+        GameSession.Start();
+        OnlyChest(0);
+        RoundUntilHit();
+        GameSession.Run("click " + P + "Revive Reveie");
+        Assert.True(Until(() => Status == GameStatus.GAMEOVER, 30));
+        Assert.True(On(P + "Chest"));
+        Assert.False(On(P + "Over"));
+
+        string log = GameSession.Run("click " + P + "Chest BtnOpen\nwait 0.5\nshow");
+        Assert.Contains("rewarded ad shown", log);
+        Assert.Equal("1", Saved(DataObject.FIRESPEEDLV));
+        Assert.Contains("Canvas/dropText: " + DataCtrl.Instance.localizationData.obtain, log);
+        Assert.False(On(P + "Chest"));
+        Assert.True(On(P + "Over"));
+        Assert.False(On(P + "Over/doubleCoins"));
+    }
+
+    [Fact]
+    public void CountdownEndOffersChestSkipShowsOverAndDoubleCoinsSavesThem()
+    {
+        GameSession.Start();
+        OnlyChest(4);
+        RoundUntilHit();
+        Ui.AddCoins(7);
+        GameSession.Run("wait 6.1");
+        Assert.True(On(P + "Chest"));
+
+        string log = GameSession.Run("click " + P + "Chest BtnSkip\nwait 0.1\nshow");
+        Assert.Contains("interstitial ad shown", log);
+        Assert.Contains(P + "Over/doubleCoins/gameCoins: +7", log);
+        Assert.Equal("7", Saved(DataObject.COINSAMOUNT));
+        log = GameSession.Run("click " + P + "Over DoubleCoins\nwait 0.1\nshow");
+        Assert.Contains("Canvas/gameCoins: 14", log);
+        Assert.Equal("14", Saved(DataObject.COINSAMOUNT));
+        Assert.Equal("1", Saved(DataObject.DOUBLEADSAMOUNT));
+        Assert.False(On(P + "Over/doubleCoins"));
+    }
+
+    [Fact]
+    public void EndlessDoubleScoreDoublesAndSetsNewBest()
+    {
+        GameSession.Start(NewPrefs("CurrentStage\ti\t19\nCurrentMode\ti\t1\nBestScoreEndless\ti\t5\n"));
+        OnlyChest(-1);
+        GameSession.Run("press 540 1000\nrelease");
+        Ui.AddScore(4);
+        Assert.True(Until(() => On(P + "Revive"), 60));
+        string log = GameSession.Run("click " + P + "Revive NoThanks\nwait 0.1\nshow");
+        Assert.Contains(P + "Over/doubleScores/highestScore: 8", log);
+
+        log = GameSession.Run("click " + P + "Over DoubleScore\nwait 0.1\nshow");
+        Assert.Contains("Canvas/gameScore: 8", log);
+        Assert.Equal("8", Saved(DataObject.BESTSCOREENDLESS));
+    }
+
+    [Fact]
+    public void OfflineRewardDoubledThroughTheAd()
+    {
+        GameSession.Start(NewPrefs("LastOfflineTime\ts\t" + DateTime.Now.AddSeconds(-100).ToString("o") + "\n"));
+        Assert.Contains("Canvas/OfflinePanel/offlineCoin: X 100", GameSession.Run("show"));
+        GameSession.Run("click Canvas/OfflinePanel BtnGetOfflineCoins true\nwait 0.1");
+        Assert.Equal("200", Saved(DataObject.COINSAMOUNT));
+        Assert.False(On("Canvas/OfflinePanel"));
+    }
+
+    // Revive ads count toward car 3 (3 revives), double ads toward car 4 (2 doubles); granted at the next run.
+    [Fact]
+    public void AdCountsUnlockVehiclesAtTheNextRun()
+    {
+        string prefs = NewPrefs("VideoAdsAmount\ti\t2\nDoubleAdsAmount\ti\t1\n");
+        GameSession.Start(prefs);
+        RoundUntilHit();
+        GameSession.Run("click " + P + "Revive Reveie\nwait 0.1");
+        Assert.Equal("3", Saved(DataObject.VIDEOADSAMOUNT));
+        Assert.Null(Saved(DataObject.CARSTATE + 3));
+
+        File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith(DataObject.LASTOFFLINETIME)));
+        GameSession.Start(prefs);
+        Assert.Contains(DataCtrl.Instance.carLists[3].desc, GameSession.Run("show"));
+        Assert.Equal("1", Saved(DataObject.CARSTATE + 3));
+        Assert.Null(Saved(DataObject.CARSTATE + 4));
+    }
+
+    [Fact]
+    public void InterstitialsAtRestartAndOverOnlyWithoutNoAds()
+    {
+        const string restart = "press 540 1000\nrelease\nwait 1\nclick Canvas/PausePanel OnBtnPause\nclick Canvas/PausePanel OnBtnRestart\nwait 0.1";
+        GameSession.Start();
+        Assert.Contains("interstitial ad shown", GameSession.Run(restart));
+
+        DataCtrl.Instance.SetNoAds(1);
+        string log = GameSession.Run(restart);
+        OnlyChest(-1);
+        RoundUntilHit();
+        log += GameSession.Run("click " + P + "Revive NoThanks\nwait 0.1");
+        Assert.True(On(P + "Over"));
+        Assert.DoesNotContain("interstitial", log);
+    }
+}
