@@ -17,12 +17,13 @@ public class BossTests
     static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
     static GameObject[] Tagged(string tag) { return Host.AllObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
-    // A saved classic stage (zero-based); setup changes data, then the round starts.
+    // A saved classic stage (zero-based) whose boss has 20 x DPS life; setup changes data, then the round starts.
     static void StartOn(int stage, Action setup = null)
     {
         string path = Path.Combine(Path.GetTempPath(), "arcade-test-" + Guid.NewGuid().ToString("N") + ".txt");
         File.WriteAllText(path, "CurrentStage\ti\t" + stage + "\n");
         GameSession.Start(path);
+        Row(stage, 20);
         setup?.Invoke();
         GameSession.Run("press 540 1000");
     }
