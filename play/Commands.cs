@@ -199,7 +199,7 @@ public static class Commands
         }
     }
 
-    public static string PathOf(GameObject go)
+    static string PathOf(GameObject go)
     {
         string path = go.name;
         for (Transform t = go.transform.parent; t != null; t = t.parent)

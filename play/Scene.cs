@@ -12,8 +12,8 @@ using UnityEngine.UI;
 /// </summary>
 public static class Scene
 {
-    public const int Vehicles = 13;
-    public const int Skins = 14;
+    const int Vehicles = 13;
+    const int Skins = 14;
     static GameObject prefabs;
 
     public static void Build()
@@ -47,7 +47,8 @@ public static class Scene
 
         GameObject audio = New("AudioCtrl");
         audio.AddComponent<AudioCtrl>();
-        foreach (int v in Enum.GetValues(typeof(AudioType)).Cast<int>().Distinct().OrderBy(v => v))
+        int sources = Enum.GetValues(typeof(AudioType)).Cast<int>().Distinct().Count();
+        for (int i = 0; i < sources; i++)
         {
             audio.AddComponent<AudioSource>();
         }
@@ -90,7 +91,6 @@ public static class Scene
 
         GameObject start = New("StartObject", canvas);
         StartAminEvent startAnim = start.AddComponent<StartAminEvent>();
-        start.AddComponent<Animator>();
         GameObject menu = startAnim.menu = New("Menu", start);
         Under(ui, menu, "gameBestScore", "startShoot");
         ui.btnSkin = Btn("BtnSkin", menu).GetComponent<Button>();
@@ -130,7 +130,7 @@ public static class Scene
         chest.effectOpen = New("effectOpen", chest.gameObject, false);
         chest.chestProp = New("chestProp", chest.gameObject);
         chest.chestProp.AddComponent<ChestOpen>().parentNode = chest.gameObject;
-        Anim(chest.chestProp, 1, "GetReward", null);
+        Anim(chest.chestProp, 1, "GetReward", 0);
 
         // List panels: hidden until their button opens them; the show clip ends with AnimFunc(SHOW).
         ui.skinObj = Panel(canvas, "SkinsObject");
@@ -188,7 +188,6 @@ public static class Scene
 
         UtilsCtrl utils = GameObject.Find("ScriptsMgr").GetComponent<UtilsCtrl>();
         utils.dropText = Txt("dropText", canvas);
-        utils.dropText.gameObject.AddComponent<Button>();
         utils.dropText.gameObject.SetActive(false);
     }
 
@@ -280,9 +279,9 @@ public static class Scene
         }
         GameObject boom = New("Boom", particles.particleBoom);
         boom.AddComponent<BoomAnimEvent>();
-        Anim(boom, -1, "OnBoomOver", null);
+        Anim(boom, -1, "OnBoomOver", 0);
         particles.particleObtain.AddComponent<ObtainAnimEvent>();
-        Anim(particles.particleObtain, -1, "AminFunc", null);
+        Anim(particles.particleObtain, -1, "AminFunc", 0);
 
         BossCtrl boss = New("BossObject").AddComponent<BossCtrl>();
         boss.satellite = New("Satellite", prefabs);
@@ -355,16 +354,14 @@ public static class Scene
     }
 
     /// <summary>
-    /// Animator with its clip table: triples of (key, function, int parameter or null).
+    /// Animator with its clip table: triples of (key, function, int parameter; 0 for a function without one).
     /// </summary>
     static void Anim(GameObject go, params object[] table)
     {
         Animator animator = go.AddComponent<Animator>();
         for (int i = 0; i < table.Length; i += 3)
         {
-            AnimationEvent e = table[i + 2] == null ? new AnimationEvent { functionName = (string)table[i + 1] }
-                : new AnimationEvent((string)table[i + 1], (int)table[i + 2]);
-            animator.clipEvents[(int)table[i]] = e;
+            animator.clipEvents[(int)table[i]] = new AnimationEvent { functionName = (string)table[i + 1], intParameter = (int)table[i + 2] };
         }
     }
 

@@ -173,7 +173,7 @@ public class Boss : MonoBehaviour
 
         if (!isSkilling)
         {
-            if (skill >= BuffType.PROTECT && Time.time - skillTime >= DataCtrl.Instance.bossConfigs[bossId].cd)
+            if (Time.time - skillTime >= DataCtrl.Instance.bossConfigs[bossId].cd)
             {
                 UseSkill();
             }

@@ -33,11 +33,7 @@ public class SdkCtrl : MonoBehaviour
     {
         if (adType == ad_int)
         {
-            // No interstitial once no-ads is owned.
-            if (DataCtrl.Instance.noAds == 0)
-            {
-                Ads.ShowInterstitial(null);
-            }
+            Ads.ShowInterstitial(null);
             return;
         }
         ResetRewardState();

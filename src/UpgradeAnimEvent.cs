@@ -80,7 +80,7 @@ public class UpgradeAnimEvent : MonoBehaviour
         }
     }
 
-    private int GetLevel(int upgradeId)
+    public int GetLevel(int upgradeId)
     {
         int[] levels = { DataCtrl.Instance.fireSpeedLv, DataCtrl.Instance.firePowerLv, DataCtrl.Instance.coinsUpgradeLv, DataCtrl.Instance.offlineCoinsLv };
         return levels[upgradeId];
@@ -89,7 +89,7 @@ public class UpgradeAnimEvent : MonoBehaviour
     /// <summary>
     /// The cost of the next level's row, or -1 at the table's last level.
     /// </summary>
-    private int GetNextCost(int upgradeId)
+    public int GetNextCost(int upgradeId)
     {
         int next = GetLevel(upgradeId) + 1;
         if (upgradeId == 0 && next < DataCtrl.Instance.fireSpeeds.Count)

@@ -156,10 +156,6 @@ public class UtilsCtrl : MonoBehaviour
 
     public int GetEnemySize()
     {
-        if (enemySizeRate == null)
-        {
-            InitEnemySize();
-        }
         return GetRandomIndex(enemySizeRate);
     }
 
@@ -192,10 +188,10 @@ public class UtilsCtrl : MonoBehaviour
         }
         else
         {
-            float hardRate = float.Parse(data.commonData.hardRate, CultureInfo.InvariantCulture);
-            if (data.currentMode == (int)GameMode.CLASSIC)
+            float hardRate = data.stageLists[data.currentStage].hardRate;
+            if (data.currentMode == (int)GameMode.ENDLESS)
             {
-                hardRate = data.stageLists[data.currentStage].hardRate;
+                hardRate = float.Parse(data.commonData.hardRate, CultureInfo.InvariantCulture);
             }
             string dpsRate = UnityEngine.Random.Range(0f, 1f) < hardRate ? data.commonData.hardDpsRate : data.commonData.normalDpsRate;
             rate = float.Parse(dpsRate, CultureInfo.InvariantCulture);
@@ -339,16 +335,14 @@ public class UtilsCtrl : MonoBehaviour
             {
                 // Upgrade drops carry the upgrade id SetUpgradeLv takes; a level past the table's
                 // last is not given.
-                int[] counts = { data.fireSpeeds.Count, data.firePowers.Count, data.coinsUpgrades.Count, data.offlineCoins.Count };
-                int[] levels = { data.fireSpeedLv, data.firePowerLv, data.coinsUpgradeLv, data.offlineCoinsLv };
-                if (levels[drop.id] < counts[drop.id] - 1)
+                UpgradeAnimEvent upgrade = GameObject.Find("Canvas/StartObject/UpgradeObject").GetComponent<UpgradeAnimEvent>();
+                if (upgrade.GetNextCost(drop.id) >= 0)
                 {
                     data.SetUpgradeLv(drop.id);
-                    levels[drop.id] += 1;
-                    GameObject.Find("Canvas/StartObject/UpgradeObject").GetComponent<UpgradeAnimEvent>().OnBtnFunc(1);
+                    upgrade.OnBtnFunc(1);
                 }
                 string[] names = { text.fireSpeed, text.firePower, text.coinsBonus, text.offlineBonus };
-                desc += "\n" + names[drop.id] + " " + text.level + " " + (levels[drop.id] + 1);
+                desc += "\n" + names[drop.id] + " " + text.level + " " + (upgrade.GetLevel(drop.id) + 1);
             }
         }
         dropText.text = desc;

@@ -17,21 +17,13 @@ namespace AdNetwork
             return true;
         }
 
-        public static bool IsInterstitialReady()
-        {
-            return true;
-        }
-
         public static void ShowRewarded(Action<bool> onClosed)
         {
             Debug.Log("Ad network: rewarded ad shown");
             Later(() =>
             {
                 Debug.Log("Ad network: rewarded ad watched to its end and closed");
-                if (onClosed != null)
-                {
-                    onClosed(true);
-                }
+                onClosed(true);
             });
         }
 
@@ -41,10 +33,7 @@ namespace AdNetwork
             Later(() =>
             {
                 Debug.Log("Ad network: interstitial ad closed");
-                if (onClosed != null)
-                {
-                    onClosed();
-                }
+                onClosed?.Invoke();
             });
         }
 
@@ -61,9 +50,8 @@ namespace AdNetwork
         static void Tick()
         {
             int now = Time.frameCount;
-            // Shown before this frame: close now. Shown "after" it: the host was reset, drop it.
             List<KeyValuePair<int, Action>> due = pending.FindAll(p => p.Key < now);
-            pending.RemoveAll(p => p.Key != now);
+            pending.RemoveAll(p => p.Key < now);
             foreach (KeyValuePair<int, Action> p in due)
             {
                 p.Value();

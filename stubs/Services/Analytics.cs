@@ -5,9 +5,9 @@ namespace AdNetwork
 {
     public static class Analytics
     {
-        public static void LogEvent(string name, string value = null)
+        public static void LogEvent(string name, string value)
         {
-            Debug.Log(value == null ? "Analytics: " + name : "Analytics: " + name + " " + value);
+            Debug.Log("Analytics: " + name + " " + value);
         }
     }
 }

@@ -14,45 +14,37 @@ namespace Sdkbox
 
     public class IAP : MonoBehaviour
     {
-        // The plug-in's inspector events; the scene wires them to IAPManager's listener methods.
+        // The plug-in's inspector events that it raises; the scene wires them to IAPManager's listener methods.
         public Action<bool> onInitialized;
         public Action<Product> onSuccess;
         public Action<Product, string> onFailure;
-        public Action<Product> onCanceled;
         public Action<Product> onRestored;
         public Action<Product[]> onProductRequestSuccess;
-        public Action<string> onProductRequestFailure;
         public Action<string> onRestoreComplete;
 
         // Only a test's own call sets these.
         public static bool answerPaid;
         public static List<string> owned = new List<string>();
 
-        static readonly string[,] catalog = { { "gift_package", "$3.99" }, { "Car1", "$0.99" },
-            { "Car2", "$1.99" }, { "Car3", "$4.99" } };
+        static readonly Product[] catalog =
+        {
+            new Product { name = "gift_package", price = "$3.99" },
+            new Product { name = "Car1", price = "$0.99" },
+            new Product { name = "Car2", price = "$1.99" },
+            new Product { name = "Car3", price = "$4.99" }
+        };
 
         void Start()
         {
             Debug.Log("Store: initialized");
-            if (onInitialized != null)
-            {
-                onInitialized(true);
-            }
+            onInitialized(true);
             getProducts();
         }
 
         public void getProducts()
         {
-            Product[] products = new Product[catalog.GetLength(0)];
-            for (int i = 0; i < products.Length; i++)
-            {
-                products[i] = new Product { name = catalog[i, 0], price = catalog[i, 1] };
-            }
-            Debug.Log("Store: product list sent (" + products.Length + " products)");
-            if (onProductRequestSuccess != null)
-            {
-                onProductRequestSuccess(products);
-            }
+            Debug.Log("Store: product list sent (" + catalog.Length + " products)");
+            onProductRequestSuccess(catalog);
         }
 
         public void refresh()
@@ -62,54 +54,29 @@ namespace Sdkbox
 
         public void purchase(string name)
         {
-            Product p = Find(name);
+            Product p = Array.Find(catalog, c => c.name == name);
             if (answerPaid)
             {
                 Debug.Log("Store: purchase " + name + " paid");
-                if (onSuccess != null)
-                {
-                    onSuccess(p);
-                }
+                onSuccess(p);
             }
             else
             {
                 Debug.Log("Store: purchase " + name + " failed: payment not made (store stand-in)");
-                if (onFailure != null)
-                {
-                    onFailure(p, "payment not made (store stand-in)");
-                }
+                onFailure(p, "payment not made (store stand-in)");
             }
         }
 
         public void restore()
         {
-            List<string> names = owned == null ? new List<string>() : new List<string>(owned);
-            foreach (string name in names)
+            foreach (string name in owned)
             {
                 Debug.Log("Store: restored " + name);
-                if (onRestored != null)
-                {
-                    onRestored(Find(name));
-                }
+                onRestored(Array.Find(catalog, c => c.name == name));
             }
-            string message = names.Count > 0 ? "restored " + names.Count : "no purchases";
+            string message = owned.Count > 0 ? "restored " + owned.Count : "no purchases";
             Debug.Log("Store: restore complete: " + message);
-            if (onRestoreComplete != null)
-            {
-                onRestoreComplete(message);
-            }
-        }
-
-        static Product Find(string name)
-        {
-            for (int i = 0; i < catalog.GetLength(0); i++)
-            {
-                if (catalog[i, 0] == name)
-                {
-                    return new Product { name = catalog[i, 0], price = catalog[i, 1] };
-                }
-            }
-            return new Product { name = name, price = "" };
+            onRestoreComplete(message);
         }
     }
 }

@@ -6,22 +6,10 @@ namespace UnityEngine.EventSystems
 {
     public class EventSystem : MonoBehaviour
     {
-        static EventSystem fallback;
-
-        // The last enabled EventSystem of the scene, or a default one.
+        // The scene's EventSystem.
         public static EventSystem current
         {
-            get
-            {
-                for (int i = Host.behaviours.Count - 1; i >= 0; i--)
-                {
-                    if (Host.behaviours[i] is EventSystem es && !es.destroyed && es.isActiveAndEnabled)
-                    {
-                        return es;
-                    }
-                }
-                return fallback ?? (fallback = new EventSystem());
-            }
+            get { return FindObjectOfType<EventSystem>(); }
         }
 
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
@@ -35,18 +23,11 @@ namespace UnityEngine.EventSystems
         }
     }
 
-    public class BaseEventData
-    {
-        public BaseEventData(EventSystem eventSystem)
-        {
-        }
-    }
-
-    public class PointerEventData : BaseEventData
+    public class PointerEventData
     {
         public Vector2 position;
 
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem)
+        public PointerEventData(EventSystem eventSystem)
         {
         }
     }

@@ -1,7 +1,6 @@
 // Stand-in for Unity's engine: the player loop and the host API (frames, scene loads, input, Destroy),
 // plus message dispatch by reflection and Object.Instantiate's deep copy.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -26,8 +25,8 @@ namespace UnityEngine
         static readonly Queue<Pointer> pointerQueue = new Queue<Pointer>();
         static bool inFrame;
         static bool loadPending;
-        static bool deferAwake;
         static bool anyDestroyed;
+        // Above zero while a scene is built or an Instantiate copies: Awake and activation wait.
         internal static int suppressActivation;
         internal static bool mouseDown;
         internal static bool mousePrevDown;
@@ -89,15 +88,27 @@ namespace UnityEngine
             }
         }
 
-        internal static bool ActivationAllowed { get { return !deferAwake && suppressActivation == 0; } }
+        internal static bool ActivationAllowed { get { return suppressActivation == 0; } }
 
         internal static void Register(Component c)
         {
             components.Add(c);
-            if (c is MonoBehaviour mb) behaviours.Add(mb);
-            if (c is Collider col) colliders.Add(col);
-            if (c is Rigidbody rb) bodies.Add(rb);
-            if (c is Animator an) animators.Add(an);
+            if (c is MonoBehaviour mb)
+            {
+                behaviours.Add(mb);
+            }
+            if (c is Collider col)
+            {
+                colliders.Add(col);
+            }
+            if (c is Rigidbody rb)
+            {
+                bodies.Add(rb);
+            }
+            if (c is Animator an)
+            {
+                animators.Add(an);
+            }
         }
 
         internal static void Activate(Component c)
@@ -242,21 +253,18 @@ namespace UnityEngine
         }
 
         // Destroys every object and runs SceneBuilder; Awake is deferred until it returns, then runs in
-        // creation order for the active objects, as Unity loads a scene. Physics.gravity is kept.
+        // creation order for the active objects, as Unity loads a scene.
         public static void LoadScene()
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            Vector3 g = Physics.gravity;
             DropAll();
-            Physics.gravity = g;
-            deferAwake = true;
+            suppressActivation++;
             try
             {
-                SceneBuilder?.Invoke();
+                SceneBuilder();
             }
             finally
             {
-                deferAwake = false;
+                suppressActivation--;
             }
             foreach (Component c in components.ToArray())
             {
@@ -271,7 +279,6 @@ namespace UnityEngine
         // Destroy queue, pending scene load.
         public static void Step()
         {
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
             inFrame = true;
             try
             {
@@ -334,7 +341,7 @@ namespace UnityEngine
             }
         }
 
-        static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.enabled && mb.gameObject.activeInHierarchy; }
+        static bool Runs(MonoBehaviour mb) { return !mb.destroyed && mb.gameObject.activeInHierarchy; }
 
         public static void Run(float seconds)
         {
@@ -397,51 +404,24 @@ namespace UnityEngine
         internal static void Send(Component target, string name, object arg)
         {
             MethodInfo m = Find(target.GetType(), name, true);
-            if (m == null)
+            if (m != null)
             {
-                return;
+                object[] args = m.GetParameters().Length == 1 ? new object[] { arg } : null;
+                m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
-            ParameterInfo[] ps = m.GetParameters();
-            object[] args = null;
-            if (ps.Length == 1)
-            {
-                Type pt = ps[0].ParameterType;
-                object a = arg;
-                if (a == null)
-                {
-                    a = pt.IsValueType ? Activator.CreateInstance(pt) : null;
-                }
-                else if (pt.IsEnum && !pt.IsInstanceOfType(a))
-                {
-                    a = Enum.ToObject(pt, a);
-                }
-                else if (pt.IsPrimitive && !pt.IsInstanceOfType(a) && a is IConvertible)
-                {
-                    a = Convert.ChangeType(a, pt, CultureInfo.InvariantCulture);
-                }
-                args = new object[] { a };
-            }
-            m.Invoke(target, BindingFlags.DoNotWrapExceptions, null, args, null);
         }
     }
 
     // Object.Instantiate: deep copy of a GameObject hierarchy and its components' fields; references into the
-    // copied hierarchy (also inside arrays and List<T>) point at the copies.
+    // copied hierarchy (also inside arrays) point at the copies.
     static class Cloner
     {
         static readonly Dictionary<Type, FieldInfo[]> fieldCache = new Dictionary<Type, FieldInfo[]>();
 
+        // The game instantiates GameObjects only.
         internal static Object Clone(Object original)
         {
-            if (!Object.Alive(original))
-            {
-                throw new ArgumentException("The Object you want to instantiate is null.");
-            }
-            GameObject src = original as GameObject ?? (original as Component)?.gameObject;
-            if (src == null)
-            {
-                return (Object)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(original, null);
-            }
+            GameObject src = (GameObject)original;
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             List<KeyValuePair<Component, Component>> pairs = new List<KeyValuePair<Component, Component>>();
             GameObject root;
@@ -469,7 +449,7 @@ namespace UnityEngine
             {
                 Host.ActivateTree(root);
             }
-            return (Object)map[original];
+            return root;
         }
 
         static GameObject Copy(GameObject src, Transform parent, Dictionary<object, object> map, List<KeyValuePair<Component, Component>> pairs)
@@ -547,17 +527,6 @@ namespace UnityEngine
                     {
                         copy.SetValue(Remap(copy.GetValue(i), map), i);
                     }
-                }
-                return copy;
-            }
-            Type type = v.GetType();
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                bool refs = typeof(Object).IsAssignableFrom(type.GetGenericArguments()[0]);
-                IList copy = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IList)v)
-                {
-                    copy.Add(refs ? Remap(item, map) : item);
                 }
                 return copy;
             }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine: the object model (Object, Component, Behaviour, MonoBehaviour, GameObject).
+// Stand-in for Unity's engine: the object model (Object, Component, MonoBehaviour, GameObject).
 using System;
 using System.Collections.Generic;
 
@@ -67,11 +67,6 @@ namespace UnityEngine
             return (T)Cloner.Clone(original);
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Cloner.Clone(original);
-        }
-
         // Destroyed at the end of the current frame (at once outside a frame).
         public static void Destroy(Object obj)
         {
@@ -106,34 +101,20 @@ namespace UnityEngine
         public override string name
         {
             get { return go == null ? "" : go.name; }
-            set { if (go != null) go.name = value; }
+            set
+            {
+                if (go != null)
+                {
+                    go.name = value;
+                }
+            }
         }
 
-        public string tag { get { return go.tag; } set { go.tag = value; } }
+        public string tag { get { return go.tag; } }
 
         public T GetComponent<T>()
         {
             return go.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return go.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return go.GetComponents<T>();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return go.GetComponentsInChildren<T>(includeInactive);
-        }
-
-        public void SendMessage(string methodName, object value = null)
-        {
-            go.SendMessage(methodName, value);
         }
 
         // Called each time the object becomes active in hierarchy (after Awake on the first time).
@@ -142,14 +123,7 @@ namespace UnityEngine
         }
     }
 
-    public class Behaviour : Component
-    {
-        public bool enabled = true;
-
-        public bool isActiveAndEnabled { get { return enabled && go != null && go.activeInHierarchy; } }
-    }
-
-    public class MonoBehaviour : Behaviour
+    public class MonoBehaviour : Component
     {
     }
 
@@ -236,32 +210,6 @@ namespace UnityEngine
                 }
             }
             return list.ToArray();
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            List<T> list = new List<T>();
-            CollectInChildren(this, includeInactive, list);
-            return list.ToArray();
-        }
-
-        static void CollectInChildren<T>(GameObject g, bool includeInactive, List<T> list)
-        {
-            if (!includeInactive && !g.activeInHierarchy)
-            {
-                return;
-            }
-            foreach (Component c in g.comps)
-            {
-                if (c is T t)
-                {
-                    list.Add(t);
-                }
-            }
-            foreach (Transform child in g.tf.children)
-            {
-                CollectInChildren(child.go, includeInactive, list);
-            }
         }
 
         public T AddComponent<T>() where T : Component

@@ -34,28 +34,10 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         public Vector3 center;
         // Host field: share of the speed kept when this body's collider hits a solid static collider.
         public float bounciness;
-
-        // The Rigidbody on this object or the nearest ancestor.
-        public Rigidbody attachedRigidbody
-        {
-            get
-            {
-                for (Transform t = transform; t != null; t = t.parentT)
-                {
-                    Rigidbody rb = t.go.GetComponent<Rigidbody>();
-                    if (rb != null)
-                    {
-                        return rb;
-                    }
-                }
-                return null;
-            }
-        }
     }
 
     public class SphereCollider : Collider
@@ -72,7 +54,6 @@ namespace UnityEngine
     {
         public Collider collider { get; internal set; }
         public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
     }
 
     public static class Physics
@@ -98,7 +79,6 @@ namespace UnityEngine
         {
             contactsPrev.Clear();
             triggersPrev.Clear();
-            gravity = new Vector3(0f, -9.81f, 0f);
         }
 
         static Shape Make(Collider c, Rigidbody body)
@@ -184,9 +164,10 @@ namespace UnityEngine
             List<Shape> shapes = new List<Shape>();
             foreach (Collider c in Host.colliders)
             {
-                if (!c.destroyed && c.enabled && c.gameObject.activeInHierarchy)
+                if (!c.destroyed && c.gameObject.activeInHierarchy)
                 {
-                    shapes.Add(Make(c, c.attachedRigidbody));
+                    // Every Rigidbody of the scene sits on its collider's own object.
+                    shapes.Add(Make(c, c.GetComponent<Rigidbody>()));
                 }
             }
 
@@ -245,7 +226,7 @@ namespace UnityEngine
                 {
                     Shape b = shapes[order[q]];
                     if ((!a.c.isTrigger && !b.c.isTrigger) || (a.body is null && b.body is null)
-                        || (a.body is object && ReferenceEquals(a.body, b.body)) || ReferenceEquals(a.c.gameObject, b.c.gameObject))
+                        || ReferenceEquals(a.c.gameObject, b.c.gameObject))
                     {
                         continue;
                     }
@@ -273,37 +254,26 @@ namespace UnityEngine
             {
                 if (Live(h.Key) && Live(h.Value))
                 {
-                    Notify(h.Key, "OnCollisionEnter", new Collision { collider = h.Value });
-                    Notify(h.Value, "OnCollisionEnter", new Collision { collider = h.Key });
+                    h.Key.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = h.Value });
+                    h.Value.gameObject.SendMessage("OnCollisionEnter", new Collision { collider = h.Key });
                 }
             }
             foreach (KeyValuePair<Collider, Collider> e in enters)
             {
                 if (Live(e.Key) && Live(e.Value))
                 {
-                    Notify(e.Key, "OnTriggerEnter", e.Value);
+                    e.Key.gameObject.SendMessage("OnTriggerEnter", e.Value);
                 }
                 if (Live(e.Key) && Live(e.Value))
                 {
-                    Notify(e.Value, "OnTriggerEnter", e.Key);
+                    e.Value.gameObject.SendMessage("OnTriggerEnter", e.Key);
                 }
             }
         }
 
         static bool Live(Collider c)
         {
-            return !c.destroyed && c.enabled && c.gameObject.activeInHierarchy;
-        }
-
-        // Sends to the collider's object and to its Rigidbody's object when that is another one.
-        static void Notify(Collider c, string message, object arg)
-        {
-            c.gameObject.SendMessage(message, arg);
-            Rigidbody rb = c.attachedRigidbody;
-            if (rb != null && rb.gameObject != c.gameObject)
-            {
-                rb.gameObject.SendMessage(message, arg);
-            }
+            return !c.destroyed && c.gameObject.activeInHierarchy;
         }
 
         // Pushes the body out along the axis of least penetration. When it moves into the surface, the

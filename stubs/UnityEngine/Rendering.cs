@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Camera : Behaviour
+    public class Camera : Component
     {
         public float fieldOfView = 60f;
 
@@ -16,7 +16,7 @@ namespace UnityEngine
             {
                 foreach (Component c in Host.components)
                 {
-                    if (c is Camera cam && !cam.destroyed && cam.enabled && cam.gameObject.activeInHierarchy && cam.gameObject.tag == "MainCamera")
+                    if (c is Camera cam && !cam.destroyed && cam.gameObject.activeInHierarchy && cam.gameObject.tag == "MainCamera")
                     {
                         return cam;
                     }
@@ -77,7 +77,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         Material mat;
 
         public Material material
@@ -94,7 +93,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class Sprite : Object
@@ -105,10 +103,9 @@ namespace UnityEngine
         }
     }
 
-    // State only, no device. clipName is a host field.
-    public class AudioSource : Behaviour
+    // State only, no device.
+    public class AudioSource : Component
     {
-        public string clipName;
         bool playing;
         bool paused;
 
@@ -124,85 +121,46 @@ namespace UnityEngine
     {
         public string functionName;
         public int intParameter;
-        public string stringParameter;
-        public bool hasInt;
-
-        public AnimationEvent()
-        {
-        }
-
-        public AnimationEvent(string functionName)
-        {
-            this.functionName = functionName;
-        }
-
-        public AnimationEvent(string functionName, int intParameter)
-        {
-            this.functionName = functionName;
-            this.intParameter = intParameter;
-            hasInt = true;
-        }
-    }
-
-    public enum AnimatorUpdateMode
-    {
-        Normal,
-        AnimatePhysics,
-        UnscaledTime
     }
 
     // Blank placeholder clips: clipEvents[-1] is the clip played when the object becomes active,
-    // clipEvents[v] the clip started by SetInteger(_, v). A clip lasts clipLength seconds and then
+    // clipEvents[v] the clip started by SetInteger(_, v). A clip lasts ClipLength seconds and then
     // fires its event (if any) with SendMessage on this object.
-    public class Animator : Behaviour
+    public class Animator : Component
     {
         public Dictionary<int, AnimationEvent> clipEvents = new Dictionary<int, AnimationEvent>();
-        public float clipLength = 0.2f;
-        public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
-        [NonSerialized] Dictionary<string, int> ints;
+        const float ClipLength = 0.2f;
         [NonSerialized] internal int clip;
         [NonSerialized] internal float left = -1f;
 
         public void SetInteger(string name, int value)
         {
-            if (ints == null)
-            {
-                ints = new Dictionary<string, int>();
-            }
-            ints[name] = value;
-            if (gameObject != null && gameObject.activeInHierarchy)
+            if (gameObject.activeInHierarchy)
             {
                 Play(value);
             }
         }
 
-        public int GetInteger(string name)
-        {
-            return ints != null && ints.TryGetValue(name, out int v) ? v : 0;
-        }
+        void Play(int c) { clip = c; left = ClipLength; }
 
-        void Play(int c) { clip = c; left = clipLength; }
-
-        // Unity resets the animator's parameters when its object is enabled again.
         internal override void OnActivated()
         {
-            ints = null;
             Play(-1);
         }
 
         internal void Tick()
         {
-            if (left < 0f || !enabled || !gameObject.activeInHierarchy)
+            if (left < 0f || !gameObject.activeInHierarchy)
             {
                 return;
             }
-            left -= updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime;
+            left -= Time.deltaTime;
             if (left <= 0f)
             {
                 left = -1f;
-                if (clipEvents != null && clipEvents.TryGetValue(clip, out AnimationEvent ev) && ev != null)
+                if (clipEvents.TryGetValue(clip, out AnimationEvent ev))
                 {
-                    gameObject.SendMessage(ev.functionName, ev.hasInt ? ev.intParameter : (object)ev.stringParameter);
+                    gameObject.SendMessage(ev.functionName, ev.intParameter);
                 }
             }
         }
@@ -216,7 +174,7 @@ namespace UnityEngine
         // True once duration (scaled) has passed since it last became active.
         public bool isStopped
         {
-            get { return gameObject == null || !gameObject.activeInHierarchy || Time.scaledTime - startTime >= duration - 1e-4; }
+            get { return !gameObject.activeInHierarchy || Time.scaledTime - startTime >= duration - 1e-4; }
         }
 
         internal override void OnActivated()

@@ -12,38 +12,28 @@ namespace UnityEngine
     {
         internal const float FrameSeconds = 1f / 60f;
         internal static double scaledTime;
-        internal static double unscaledTimeValue;
-        static float scale = 1f;
 
         public static float time { get { return (float)scaledTime; } }
-        public static float unscaledTime { get { return (float)unscaledTimeValue; } }
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static int frameCount { get; internal set; }
-
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value < 0f ? 0f : value; }
-        }
+        public static float timeScale { get; set; } = 1f;
 
         internal static void Advance()
         {
             frameCount++;
             unscaledDeltaTime = FrameSeconds;
-            deltaTime = FrameSeconds * scale;
+            deltaTime = FrameSeconds * timeScale;
             scaledTime += deltaTime;
-            unscaledTimeValue += FrameSeconds;
         }
 
         internal static void Reset()
         {
             scaledTime = 0;
-            unscaledTimeValue = 0;
             deltaTime = 0f;
             unscaledDeltaTime = 0f;
             frameCount = 0;
-            scale = 1f;
+            timeScale = 1f;
         }
     }
 
@@ -51,7 +41,6 @@ namespace UnityEngine
     {
         public static Vector3 mousePosition { get { return Host.mousePos; } }
         public static bool GetMouseButton(int button) { return button == 0 && Host.mouseDown; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && Host.mouseDown && !Host.mousePrevDown; }
         public static bool GetMouseButtonUp(int button) { return button == 0 && !Host.mouseDown && Host.mousePrevDown; }
     }
 
@@ -63,13 +52,11 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese,
         ChineseSimplified,
         ChineseTraditional,
         English,
         Japanese,
-        Korean,
-        Unknown
+        Korean
     }
 
     public static class Application
@@ -102,8 +89,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Out.WriteLine(message); }
-        public static void LogError(object message) { Console.Out.WriteLine(message); }
     }
 
     public static class Handheld
@@ -122,16 +107,8 @@ namespace UnityEngine
         // The file under Host.ResourcesPath with that relative name and any extension (first match).
         public static T Load<T>(string path) where T : Object
         {
-            if (!typeof(T).IsAssignableFrom(typeof(TextAsset)))
-            {
-                return null;
-            }
-            string dir = Path.Combine(Host.ResourcesPath, Path.GetDirectoryName(path) ?? "");
+            string dir = Path.Combine(Host.ResourcesPath, Path.GetDirectoryName(path));
             string file = Path.GetFileName(path);
-            if (!Directory.Exists(dir))
-            {
-                return null;
-            }
             string[] files = Directory.GetFiles(dir);
             Array.Sort(files, StringComparer.Ordinal);
             foreach (string f in files)
@@ -167,10 +144,7 @@ namespace UnityEngine
             foreach (string line in File.ReadAllLines(Host.PrefsPath))
             {
                 string[] parts = line.Split('\t');
-                if (parts.Length == 3 && parts[1].Length == 1)
-                {
-                    data[Unescape(parts[0])] = new KeyValuePair<char, string>(parts[1][0], Unescape(parts[2]));
-                }
+                data[parts[0]] = new KeyValuePair<char, string>(parts[1][0], parts[2]);
             }
             return data;
         }
@@ -182,42 +156,14 @@ namespace UnityEngine
             StringBuilder sb = new StringBuilder();
             foreach (KeyValuePair<string, KeyValuePair<char, string>> kv in Data)
             {
-                sb.Append(Escape(kv.Key)).Append('\t').Append(kv.Value.Key).Append('\t').Append(Escape(kv.Value.Value)).Append('\n');
+                sb.Append(kv.Key).Append('\t').Append(kv.Value.Key).Append('\t').Append(kv.Value.Value).Append('\n');
             }
             File.WriteAllText(Host.PrefsPath, sb.ToString());
         }
 
-        static string Escape(string s)
-        {
-            return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n").Replace("\r", "\\r");
-        }
-
-        static string Unescape(string s)
-        {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < s.Length; i++)
-            {
-                if (s[i] == '\\' && i + 1 < s.Length)
-                {
-                    char c = s[++i];
-                    sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c == 'r' ? '\r' : c);
-                }
-                else
-                {
-                    sb.Append(s[i]);
-                }
-            }
-            return sb.ToString();
-        }
-
         static void Set(string key, char type, string value) { Data[key] = new KeyValuePair<char, string>(type, value); }
 
-        public static bool HasKey(string key) { return Data.ContainsKey(key); }
-
-        public static void DeleteAll() { Data.Clear(); }
-
         public static void SetInt(string key, int value) { Set(key, 'i', value.ToString(CultureInfo.InvariantCulture)); }
-        public static int GetInt(string key) { return GetInt(key, 0); }
 
         public static int GetInt(string key, int defaultValue)
         {
@@ -225,8 +171,7 @@ namespace UnityEngine
                 ? int.Parse(v.Value, CultureInfo.InvariantCulture) : defaultValue;
         }
 
-        public static void SetString(string key, string value) { Set(key, 's', value ?? ""); }
-        public static string GetString(string key) { return GetString(key, ""); }
+        public static void SetString(string key, string value) { Set(key, 's', value); }
 
         public static string GetString(string key, string defaultValue)
         {

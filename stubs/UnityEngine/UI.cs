@@ -1,18 +1,12 @@
-// Stand-in for Unity's engine: uGUI components as plain state (Graphic, Text, Image, Selectable, Button).
+// Stand-in for Unity's engine: uGUI components as plain state (Text, Image, Selectable, Button).
 namespace UnityEngine.UI
 {
-    public class Graphic : MonoBehaviour
-    {
-        public Color color = Color.white;
-    }
-
-    public class Text : Graphic
+    public class Text : MonoBehaviour
     {
         public string text = "";
-        public int fontSize = 14;
     }
 
-    public class Image : Graphic
+    public class Image : MonoBehaviour
     {
         public Sprite sprite;
         public float fillAmount = 1f;

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class AdOfferTests
@@ -126,19 +127,27 @@ public class AdOfferTests
         Assert.True(Until(() => On(P + "Revive"), 60));
         string log = GameSession.Run("click " + P + "Revive NoThanks\nwait 0.1\nshow");
         Assert.Contains(P + "Over/doubleScores/highestScore: 8", log);
+        Assert.Contains("Leaderboard endless: posted 4 ", log);
 
         log = GameSession.Run("click " + P + "Over DoubleScore\nwait 0.1\nshow");
         Assert.Contains("Canvas/gameScore: 8", log);
+        Assert.Contains("Leaderboard endless: posted 8 ", log);
         Assert.Equal("8", Saved(DataObject.BESTSCOREENDLESS));
     }
 
     [Fact]
     public void OfflineRewardDoubledThroughTheAd()
     {
-        GameSession.Start(NewPrefs("LastOfflineTime\ts\t" + DateTime.Now.AddSeconds(-100).ToString("o") + "\n"));
-        Assert.Contains("Canvas/OfflinePanel/offlineCoin: X 100", GameSession.Run("show"));
+        // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
+        DateTime before = DateTime.Now;
+        GameSession.Start(NewPrefs("LastOfflineTime\ts\t" + before.AddSeconds(-100).ToString("o") + "\n"));
+        int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
+        string shown = Commands.Find("Canvas/OfflinePanel/offlineCoin").GetComponent<Text>().text;
+        Assert.StartsWith("X ", shown);
+        int coins = int.Parse(shown.Substring(2));
+        Assert.InRange(coins, 100, away);
         GameSession.Run("click Canvas/OfflinePanel BtnGetOfflineCoins true\nwait 0.1");
-        Assert.Equal("200", Saved(DataObject.COINSAMOUNT));
+        Assert.Equal((2 * coins).ToString(), Saved(DataObject.COINSAMOUNT));
         Assert.False(On("Canvas/OfflinePanel"));
     }
 

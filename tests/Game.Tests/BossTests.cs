@@ -125,11 +125,22 @@ public class BossTests
             Play(0.3f, BossX);
             switch (row.skillType)
             {
-                case 1: Assert.Equal(life, Life); break;
-                case 2: Assert.NotEqual(x, BossX(), 3); break;
-                case 3: case 5: Assert.InRange(boss.transform.localScale.x, row.param1, row.param1 * 1.1f); break;
-                case 4: Assert.Equal(2, Tagged("Satellite").Length); break;
-                case 6: Assert.Equal(0.02f * row.param1, Mathf.Abs(Run1(CarX) - CarX), 4); break;
+                case 1:
+                    Assert.Equal(life, Life);
+                    break;
+                case 2:
+                    Assert.NotEqual(x, BossX(), 3);
+                    break;
+                case 3:
+                case 5:
+                    Assert.InRange(boss.transform.localScale.x, row.param1, row.param1 * 1.1f);
+                    break;
+                case 4:
+                    Assert.Equal(2, Tagged("Satellite").Length);
+                    break;
+                case 6:
+                    Assert.Equal(0.02f * row.param1, Mathf.Abs(Run1(CarX) - CarX), 4);
+                    break;
             }
             Play(time - 1.3f, BossX);
             Assert.False(On(slot), slot);

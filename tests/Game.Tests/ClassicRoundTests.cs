@@ -37,11 +37,17 @@ public class ClassicRoundTests
             Transform coin = Active<Coin>().Where(c => c.transform.position.y < -0.6f && !c.GetComponent<Coin>().isCollected).Select(c => c.transform).FirstOrDefault();
             Transform aim = balls.Where(b => b.position.y > -0.2f).OrderBy(b => b.position.y).FirstOrDefault();
             if (near != null)
+            {
                 x = near.position.x + (near.position.x > 0 ? -0.35f : 0.35f);
+            }
             else if (coin != null)
+            {
                 x = coin.position.x;
+            }
             else if (aim != null)
+            {
                 x = aim.position.x + aim.GetComponent<Rigidbody>().velocity.x * (aim.position.y + 0.74f) / 1.8f;
+            }
             Run("press " + (int)((0.5625f - x) / 1.125f * 1080) + " 1000\nwait 0.1");
         }
         Assert.True(until());
@@ -103,7 +109,9 @@ public class ClassicRoundTests
                     bounced |= last.y < 0 && v.y > 0;
                 }
                 else if (v.y == 0)
+                {
                     spawns.Add(Mathf.Abs(p.x) > 0.45f && p.y >= 0.5f && p.y <= 0.8f ? Time.time : -9);
+                }
                 seen[b] = new Vector2(num, v.y);
             }
         };
@@ -194,12 +202,18 @@ public class ClassicRoundTests
     [Fact]
     public void OfflineRewardForTimeAwayCollectedRefreshesUpgradePage()
     {
-        GameSession.Start(Prefs("LastOfflineTime s " + DateTime.Now.AddSeconds(-100).ToString("o")));
-        Assert.Equal("X 100", Text("Canvas/OfflinePanel/offlineCoin"));
+        // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
+        DateTime before = DateTime.Now;
+        GameSession.Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o")));
+        int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
+        string shown = Text("Canvas/OfflinePanel/offlineCoin");
+        Assert.StartsWith("X ", shown);
+        int coins = int.Parse(shown.Substring(2));
+        Assert.InRange(coins, 100, away);
         Run("click Canvas/StartObject/UpgradeObject OnBtnUpgrade 0");
         Assert.Equal(Lang.notEnoughCoins, Text("Canvas/StartObject/UpgradeObject/tips"));
         Run("click Canvas/OfflinePanel BtnGetOfflineCoins false");
-        Assert.True(!On("Canvas/OfflinePanel") && Text("Canvas/gameCoins") == "100" && Saved("CoinsAmount i 100"));
+        Assert.True(!On("Canvas/OfflinePanel") && Text("Canvas/gameCoins") == coins.ToString() && Saved("CoinsAmount i " + coins));
         Assert.Equal("", Text("Canvas/StartObject/UpgradeObject/tips"));
         // Capped by offlineTimeCountMax.
         GameSession.Start(Prefs("LastOfflineTime s " + DateTime.Now.AddDays(-2).ToString("o")));
@@ -209,10 +223,11 @@ public class ClassicRoundTests
     [Fact]
     public void LoginDaysCountOnlyConsecutiveDays()
     {
+        DateTime today = DateTime.Now;
         foreach (int[] c in new[] { new[] { -1, 4 }, new[] { 0, 3 }, new[] { -3, 1 } })
         {
-            GameSession.Start(Prefs("ContinuousLoginDays i 3\nLastLoginTime s " + DateTime.Now.AddDays(c[0]).ToString("yyyy-MM-dd")));
-            Assert.True(Data.continuousLoginDays == c[1] && Saved("ContinuousLoginDays i " + c[1]) && Saved("LastLoginTime s " + DateTime.Now.ToString("yyyy-MM-dd")));
+            GameSession.Start(Prefs("ContinuousLoginDays i 3\nLastLoginTime s " + today.AddDays(c[0]).ToString("yyyy-MM-dd")));
+            Assert.True(Data.continuousLoginDays == c[1] && Saved("ContinuousLoginDays i " + c[1]) && Saved("LastLoginTime s " + today.ToString("yyyy-MM-dd")));
         }
     }
 }

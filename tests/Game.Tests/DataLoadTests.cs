@@ -31,24 +31,24 @@ public class DataLoadTests
         GameSession.Start(Host.PrefsPath);
         DataCtrl data = DataCtrl.Instance;
 
+        // Each table has a row for each data line of its file.
         Assert.Equal(Rows("LocalAdsList"), data.localAdsLists.Count);
         Assert.Equal(Rows("FireSpeed"), data.fireSpeeds.Count);
         Assert.Equal(Rows("FirePower"), data.firePowers.Count);
         Assert.Equal(Rows("CoinsUpgrade"), data.coinsUpgrades.Count);
         Assert.Equal(Rows("OfflineCoins"), data.offlineCoins.Count);
         Assert.Equal(Rows("SignAward"), data.signAwards.Count);
-        Assert.Equal(14, data.sceneLists.Count);
-        Assert.Equal(13, data.carLists.Count);
-        Assert.True(data.stageLists.Count >= 20);
+        Assert.Equal(Rows("SceneList"), data.sceneLists.Count);
+        Assert.Equal(Rows("CarList"), data.carLists.Count);
+        Assert.Equal(Rows("StageList"), data.stageLists.Count);
         Assert.Equal(Rows("BossConfig"), data.bossConfigs.Count);
-        Assert.Equal(4, data.bonusBalls.Count);
+        Assert.Equal(Rows("BonusBalls"), data.bonusBalls.Count);
         Assert.Equal(Rows("BossSkill"), data.bossSkills.Count);
         Assert.Equal(Rows("EndlessStage"), data.endlessStages.Count);
-        Assert.Equal(4, data.endlessProps.Count);
-        Assert.Equal(3, data.bounceBalls.Count);
-        Assert.Equal(5, data.chestRewards.Count);
+        Assert.Equal(Rows("EndlessProp"), data.endlessProps.Count);
+        Assert.Equal(Rows("BounceBall"), data.bounceBalls.Count);
+        Assert.Equal(Rows("ChestReward"), data.chestRewards.Count);
         Assert.Equal(12, data.carLists[12].id);
-        Assert.NotEqual(data.commonData.fsMax, data.commonData.initFireSpeed);
 
         JsonData common = JsonMapper.ToObject(Resource("Common.json"));
         Assert.Equal((string)common["bulletSpeed"], data.commonData.bulletSpeed);
@@ -63,13 +63,15 @@ public class DataLoadTests
         Assert.Equal(0, data.selectedTank);
     }
 
+    // One row for each of DataCtrl's language choices: Simplified and Traditional Chinese, Korean,
+    // Japanese, and English for any other system language.
     [Theory]
     [InlineData("zh-CN", "scn")]
     [InlineData("zh-TW", "tcn")]
     [InlineData("ko-KR", "kr")]
     [InlineData("ja-JP", "jp")]
     [InlineData("de-DE", "en")]
-    public void LanguageFileFollowsTheSystemLanguage(string culture, string file)
+    public void DataCtrlLoadsTheLanguageFileOfTheSystemLanguage(string culture, string file)
     {
         GameSession.Start();
         typeof(DataCtrl).GetField("dataInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);

@@ -141,7 +141,15 @@ public class EndlessTests
         GameObject boom = Commands.Find("ParticlePool/particleBoom");
         GameObject[] before = null;
         GameSession.Run("press 540 1500");
-        Assert.True(Until(() => { if (boom.activeSelf) return true; before = Live("Enemy"); return false; }, 30, true));
+        Assert.True(Until(() =>
+        {
+            if (boom.activeSelf)
+            {
+                return true;
+            }
+            before = Live("Enemy");
+            return false;
+        }, 30, true));
         Stage(0, s => { s.propRate = 0; return s; });
 
         Assert.DoesNotContain(before, b => b.activeInHierarchy);
@@ -213,6 +221,6 @@ public class EndlessTests
 
         GameSession.Start(prefs);
         Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:" + score, GameSession.Run("show"));
-        Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:500", GameSession.Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode\nshow"));
+        Assert.Contains("BestScore\ti\t500\n", File.ReadAllText(prefs));
     }
 }

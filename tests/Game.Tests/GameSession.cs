@@ -6,18 +6,25 @@ using UnityEngine;
 
 /// <summary>
 /// Starts the game as play/ does, on a fresh PlayerPrefs file (or a given one, to test what lasts
-/// between runs), and runs typed commands. Everything printed is kept in Log.
+/// between runs), and runs typed commands. Everything printed is kept in Log. The previous
+/// session's prefs file is deleted when another one starts.
 /// </summary>
 public static class GameSession
 {
     public static StringWriter Log;
+    static string lastPrefsPath;
 
-    public static StringWriter Start(string prefsPath = null)
+    public static void Start(string prefsPath = null)
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         Log = new StringWriter();
         Host.PrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "arcade-test-" + Guid.NewGuid().ToString("N") + ".txt");
+        if (lastPrefsPath != null && lastPrefsPath != Host.PrefsPath)
+        {
+            File.Delete(lastPrefsPath);
+        }
+        lastPrefsPath = Host.PrefsPath;
         Host.Reset();
         ResetStatics();
         Host.Seed(1);
@@ -27,7 +34,6 @@ public static class GameSession
             Host.LoadScene();
             Host.Step();
         });
-        return Log;
     }
 
     public static string PrefsPath

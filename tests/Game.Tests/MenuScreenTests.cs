@@ -124,6 +124,7 @@ public class MenuScreenTests
     [Fact]
     public void SigningInOnceADayGrantsTheAwardCountsAndSavesTheDay()
     {
+        string today = DateTime.Now.ToString("yyyy-MM-dd");
         string prefs = StartWith("");
         int coins = DataCtrl.Instance.GetSignInCoins();
         string shown = GameSession.Run("click Canvas/DailyObject OnBtnDailys\nwait 0.5\nshow");
@@ -131,7 +132,6 @@ public class MenuScreenTests
         Assert.Contains("Canvas/DailyObject/awardText: X " + coins, shown);
 
         shown = GameSession.Run("click Canvas/DailyObject OnBtnSignIn\nshow");
-        string today = DateTime.Now.ToString("yyyy-MM-dd");
         Assert.Contains("Canvas/gameCoins: " + coins, shown);
         Assert.Contains("Canvas/DailyObject/dayText: Day 2", shown);
         Assert.Contains("Canvas/DailyObject/signText: Signed in today", shown);

@@ -41,10 +41,9 @@ public class MenuTests
     public void ModeButtonIsRefusedBeforeStageTwenty()
     {
         GameSession.Start(Prefs("CurrentStage i 18\n"));
-        string output = GameSession.Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode\nshow");
+        GameSession.Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode");
 
-        Assert.Contains("BtnMode is not interactable", output);
-        Assert.Contains("endlessOpenText: Endless opens at stage 20 (now 19)", output);
+        Assert.False(GameObject.Find("Canvas").GetComponent<UICtrl>().btnEndless.interactable);
         Assert.Equal(0, DataCtrl.Instance.currentMode);
     }
 

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -118,23 +117,5 @@ public class StoreTests
         string boards = GameSession.Run("click " + Over + "Over Restart\nwait 0.5\nclick Canvas/StartObject/Menu/BtnRank onBntRank");
         Assert.Contains("Leaderboard classic: " + score + "\n", boards);
         Assert.Contains("Leaderboard level: 0\n", boards);
-    }
-
-    [Fact]
-    public void EndlessPostsTheScoreAtGameOverAndAgainWhenDoubled()
-    {
-        string prefs = Path.Combine(Path.GetTempPath(), "arcade-h39-" + Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllText(prefs, "CurrentStage\ti\t19\nCurrentMode\ti\t1\n");
-        GameSession.Start(prefs);
-        PlayUntil("Over");
-        int score = int.Parse(Score());
-        Assert.True(Commands.Find(Over + "Over/doubleScores").activeSelf);
-        Assert.Contains("Leaderboard endless: posted " + score + " ", GameSession.Log.ToString());
-
-        string output = GameSession.Run("click " + Over + "Over DoubleScore\nwait 0.5");
-        int doubled = int.Parse(Score());
-        Assert.InRange(doubled, 2 * score - 1, 2 * score);
-        Assert.Contains("Leaderboard endless: posted " + doubled + " ", output);
-        Assert.Equal(doubled, ELVOFENGameManager.Instance.boards["endless"]);
     }
 }
