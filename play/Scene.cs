@@ -147,7 +147,6 @@ public static class Scene
         {
             GameObject car = cars.cars[i] = Btn("Car" + i, carObj);
             Txt("Text", Img("Lock", car, false).gameObject);
-            New("Special", car, false);
             if (i >= 10)
             {
                 Btn("BtnBuy", car);

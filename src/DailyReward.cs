@@ -40,12 +40,11 @@ public class DailyReward : MonoBehaviour
 
     public void OnBtnSignIn()
     {
-        DataCtrl data = DataCtrl.Instance;
         // lastSignInTime holds the day signed as "yyyy-MM-dd", "-" before the first sign-in.
         string today = DateTime.Now.ToString("yyyy-MM-dd");
-        if (data.lastSignInTime == today)
+        if (DataCtrl.Instance.lastSignInTime == today)
         {
-            signText.text = data.localizationData.signedIn;
+            signText.text = DataCtrl.Instance.localizationData.signedIn;
             return;
         }
         AudioCtrl.Instance.PlaySfx(AudioType.UISELECT);
@@ -58,14 +57,14 @@ public class DailyReward : MonoBehaviour
         drop.num = GetAwardCoins();
         drops.Add(drop);
 
-        data.dailyReward += 1;
-        data.WriteUserLocalIntData(DataObject.DAILYREWARD, data.dailyReward);
-        data.lastSignInTime = today;
-        data.WriteUserLocalStringData(DataObject.LASTSIGNINTIME, data.lastSignInTime);
+        DataCtrl.Instance.dailyReward += 1;
+        DataCtrl.Instance.WriteUserLocalIntData(DataObject.DAILYREWARD, DataCtrl.Instance.dailyReward);
+        DataCtrl.Instance.lastSignInTime = today;
+        DataCtrl.Instance.WriteUserLocalStringData(DataObject.LASTSIGNINTIME, DataCtrl.Instance.lastSignInTime);
 
-        for (int i = 0; i < data.carLists.Count; i++)
+        for (int i = 0; i < DataCtrl.Instance.carLists.Count; i++)
         {
-            if (data.carLists[i].type == 1 && data.GetCarState(i) == DataCtrl.CARSTATE.LOCK && data.carLists[i].parm1 <= data.dailyReward)
+            if (DataCtrl.Instance.carLists[i].type == 1 && DataCtrl.Instance.GetCarState(i) == DataCtrl.CARSTATE.LOCK && DataCtrl.Instance.carLists[i].parm1 <= DataCtrl.Instance.dailyReward)
             {
                 drop.dropType = DropType.CAR;
                 drop.id = i;
@@ -73,9 +72,9 @@ public class DailyReward : MonoBehaviour
                 drops.Add(drop);
             }
         }
-        for (int i = 0; i < data.sceneLists.Count; i++)
+        for (int i = 0; i < DataCtrl.Instance.sceneLists.Count; i++)
         {
-            if (data.sceneLists[i].type == 1 && data.GetSceneState(i) == 0 && data.sceneLists[i].parm1 <= data.dailyReward)
+            if (DataCtrl.Instance.sceneLists[i].type == 1 && DataCtrl.Instance.GetSceneState(i) == 0 && DataCtrl.Instance.sceneLists[i].parm1 <= DataCtrl.Instance.dailyReward)
             {
                 drop.dropType = DropType.SKIN;
                 drop.id = i;
@@ -106,16 +105,15 @@ public class DailyReward : MonoBehaviour
     /// </summary>
     private void ShowDaily()
     {
-        Localization text = DataCtrl.Instance.localizationData;
-        dayText.text = UtilsCtrl.Instance.GetLocalizeData(text.day, DataCtrl.Instance.dailyReward + 1);
+        dayText.text = UtilsCtrl.Instance.GetLocalizeData(DataCtrl.Instance.localizationData.day, DataCtrl.Instance.dailyReward + 1);
         awardText.text = "X " + UtilsCtrl.Instance.FormatNum(GetAwardCoins());
         if (DataCtrl.Instance.lastSignInTime == DateTime.Now.ToString("yyyy-MM-dd"))
         {
-            signText.text = text.signedIn;
+            signText.text = DataCtrl.Instance.localizationData.signedIn;
         }
         else
         {
-            signText.text = text.signIn;
+            signText.text = DataCtrl.Instance.localizationData.signIn;
         }
     }
 

@@ -167,15 +167,11 @@ public enum DropType
 }
 
 /// <summary>
-/// ParticlePool's pool order.
+/// The coin particles' index among ParticlePool's pools.
 /// </summary>
 public enum ParticleType
 {
-    BOOM = 0,
-    HIT = 1,
-    COINS = 2,
-    SMOKE = 3,
-    FIRE = 4
+    COINS = 2
 }
 
 /// <summary>

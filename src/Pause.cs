@@ -12,10 +12,6 @@ public class Pause : MonoBehaviour {
         bestText.text = DataCtrl.Instance.localizationData.highestScore;
         scoreText.text = DataCtrl.Instance.localizationData.score;
         resumeText.text = DataCtrl.Instance.localizationData.tapContinue;
-
-        // Values are filled once in Start, so they reflect the score at first activation.
-        best.text = DataCtrl.Instance.bestScore + "";
-        score.text = GameObject.Find("Canvas").GetComponent<UICtrl>().GetScoreCount().ToString();
     }
 
     void Update() {
@@ -30,6 +26,9 @@ public class Pause : MonoBehaviour {
             AudioCtrl.Instance.PauseBgm(AudioType.BGMNORMAL);
         }
         gameObject.SetActive(true);
+        // Values are filled each time the panel opens, so they show the score of this pause.
+        best.text = DataCtrl.Instance.bestScore + "";
+        score.text = GameObject.Find("Canvas").GetComponent<UICtrl>().GetScoreCount().ToString();
         // Freezing timeScale stops gameplay; UI using unscaled time keeps running.
         Time.timeScale = 0f;
     }

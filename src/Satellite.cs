@@ -45,6 +45,7 @@ public class Satellite : MonoBehaviour {
 
     public void EnemyBossHurt(float hurt, Vector3 otherPos) {
         AudioCtrl.Instance.PlaySfx(AudioType.IMPACKSTONE);
+        float bossHurt = hurt;
         if (GameObject.Find("BossObject").GetComponent<BossCtrl>().IsMad()) {
             hurt *= DataCtrl.Instance.bonusBalls[(int)BuffType.MAD].param1;
         }
@@ -62,8 +63,9 @@ public class Satellite : MonoBehaviour {
         }
         SetNum();
 
-        // Every hit on a satellite also damages the boss by the same amount.
-        GameObject.Find("BossObject").GetComponent<BossCtrl>().BossHurt(hurt);
+        // Every hit on a satellite also damages the boss by the same amount; BossHurt applies the
+        // mad factor itself, so it takes the hurt from before it.
+        GameObject.Find("BossObject").GetComponent<BossCtrl>().BossHurt(bossHurt);
 
         //　震动
         if (!DOTween.IsTweening(transform)) {

@@ -71,7 +71,7 @@ public class SdkCtrl : MonoBehaviour
 
     public void LogPurchase(float price)
     {
-        Analytics.LogEvent("purchase", price.ToString(System.Globalization.CultureInfo.InvariantCulture));
+        Analytics.LogEvent("purchase", price.ToString());
     }
 
     public void LogUnlockedAchievementEvent(string achievement)

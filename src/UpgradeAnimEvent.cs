@@ -29,11 +29,10 @@ public class UpgradeAnimEvent : MonoBehaviour
     {
         if (func == 1)
         {
-            Localization text = DataCtrl.Instance.localizationData;
-            ShowUpgrade(0, text.fireSpeed, fireSpeedLevel, fireSpeedCost);
-            ShowUpgrade(1, text.firePower, firePowerLevel, firePowerCost);
-            ShowUpgrade(2, text.coinsBonus, coinsBonusLevel, coinsBonusCost);
-            ShowUpgrade(3, text.offlineBonus, offlineBonusLevel, offlineBonusCost);
+            ShowUpgrade(0, DataCtrl.Instance.localizationData.fireSpeed, fireSpeedLevel, fireSpeedCost);
+            ShowUpgrade(1, DataCtrl.Instance.localizationData.firePower, firePowerLevel, firePowerCost);
+            ShowUpgrade(2, DataCtrl.Instance.localizationData.coinsBonus, coinsBonusLevel, coinsBonusCost);
+            ShowUpgrade(3, DataCtrl.Instance.localizationData.offlineBonus, offlineBonusLevel, offlineBonusCost);
             tips.text = string.Empty;
         }
     }

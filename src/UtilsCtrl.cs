@@ -64,39 +64,38 @@ public class UtilsCtrl : MonoBehaviour
 
     private void SetLoginData()
     {
-        DataCtrl data = DataCtrl.Instance;
         DateTime now = DateTime.Now;
         string today = now.ToString("yyyy-MM-dd");
-        if (data.registerDate == "-")
+        if (DataCtrl.Instance.registerDate == "-")
         {
-            data.registerDate = today;
-            data.WriteUserLocalStringData(DataObject.REGISTERDATE, today);
+            DataCtrl.Instance.registerDate = today;
+            DataCtrl.Instance.WriteUserLocalStringData(DataObject.REGISTERDATE, today);
         }
-        if (data.lastLoginTime == "-")
+        if (DataCtrl.Instance.lastLoginTime == "-")
         {
-            data.continuousLoginDays = 1;
+            DataCtrl.Instance.continuousLoginDays = 1;
         }
-        else if (data.lastLoginTime == now.AddDays(-1).ToString("yyyy-MM-dd"))
+        else if (DataCtrl.Instance.lastLoginTime == now.AddDays(-1).ToString("yyyy-MM-dd"))
         {
-            data.continuousLoginDays += 1;
+            DataCtrl.Instance.continuousLoginDays += 1;
         }
-        else if (data.lastLoginTime != today)
+        else if (DataCtrl.Instance.lastLoginTime != today)
         {
-            data.continuousLoginDays = 1;
+            DataCtrl.Instance.continuousLoginDays = 1;
         }
-        data.lastLoginTime = today;
-        data.loginTime = now.ToString("o");
-        data.WriteUserLocalIntData(DataObject.CONTINUOUSLOGINDAYS, data.continuousLoginDays);
-        data.WriteUserLocalStringData(DataObject.LASTLOGINTIME, data.lastLoginTime);
-        data.WriteUserLocalStringData(DataObject.LOGINTIME, data.loginTime);
+        DataCtrl.Instance.lastLoginTime = today;
+        DataCtrl.Instance.loginTime = now.ToString("o");
+        DataCtrl.Instance.WriteUserLocalIntData(DataObject.CONTINUOUSLOGINDAYS, DataCtrl.Instance.continuousLoginDays);
+        DataCtrl.Instance.WriteUserLocalStringData(DataObject.LASTLOGINTIME, DataCtrl.Instance.lastLoginTime);
+        DataCtrl.Instance.WriteUserLocalStringData(DataObject.LOGINTIME, DataCtrl.Instance.loginTime);
 
         DateTime last;
         string lastTime = PlayerPrefs.GetString(DataObject.LASTOFFLINETIME, "-");
         if (DateTime.TryParse(lastTime, CultureInfo.InvariantCulture, DateTimeStyles.RoundtripKind, out last))
         {
-            offlineTimeCount = (int)Math.Min((now - last).TotalSeconds, data.commonData.offlineTimeCountMax);
+            offlineTimeCount = (int)Math.Min((now - last).TotalSeconds, DataCtrl.Instance.commonData.offlineTimeCountMax);
         }
-        data.WriteUserLocalStringData(DataObject.LASTOFFLINETIME, now.ToString("o"));
+        DataCtrl.Instance.WriteUserLocalStringData(DataObject.LASTOFFLINETIME, now.ToString("o"));
     }
 
     /// <summary>
@@ -165,38 +164,37 @@ public class UtilsCtrl : MonoBehaviour
     /// </summary>
     public float GetEnemyNum(int total, bool isBounce, int size, int skillId, int enemyId)
     {
-        DataCtrl data = DataCtrl.Instance;
         float rate;
         if (skillId >= 0)
         {
-            if (enemyId < data.bonusBalls.Count)
+            if (enemyId < DataCtrl.Instance.bonusBalls.Count)
             {
-                rate = UnityEngine.Random.Range(data.bonusBalls[enemyId].lowRate, data.bonusBalls[enemyId].highRate);
+                rate = UnityEngine.Random.Range(DataCtrl.Instance.bonusBalls[enemyId].lowRate, DataCtrl.Instance.bonusBalls[enemyId].highRate);
             }
             else
             {
-                rate = UnityEngine.Random.Range(data.bossSkills[skillId].lowRate, data.bossSkills[skillId].highRate);
+                rate = UnityEngine.Random.Range(DataCtrl.Instance.bossSkills[skillId].lowRate, DataCtrl.Instance.bossSkills[skillId].highRate);
             }
         }
         else if (isBounce)
         {
-            rate = UnityEngine.Random.Range(data.bounceBalls[size].lowRate, data.bounceBalls[size].highRate);
+            rate = UnityEngine.Random.Range(DataCtrl.Instance.bounceBalls[size].lowRate, DataCtrl.Instance.bounceBalls[size].highRate);
         }
-        else if (total < data.commonData.initLowDpsBallCount)
+        else if (total < DataCtrl.Instance.commonData.initLowDpsBallCount)
         {
-            rate = float.Parse(data.commonData.initDpsRate, CultureInfo.InvariantCulture);
+            rate = float.Parse(DataCtrl.Instance.commonData.initDpsRate);
         }
         else
         {
-            float hardRate = data.stageLists[data.currentStage].hardRate;
-            if (data.currentMode == (int)GameMode.ENDLESS)
+            float hardRate = DataCtrl.Instance.stageLists[DataCtrl.Instance.currentStage].hardRate;
+            if (DataCtrl.Instance.currentMode == (int)GameMode.ENDLESS)
             {
-                hardRate = float.Parse(data.commonData.hardRate, CultureInfo.InvariantCulture);
+                hardRate = float.Parse(DataCtrl.Instance.commonData.hardRate);
             }
-            string dpsRate = UnityEngine.Random.Range(0f, 1f) < hardRate ? data.commonData.hardDpsRate : data.commonData.normalDpsRate;
-            rate = float.Parse(dpsRate, CultureInfo.InvariantCulture);
+            string dpsRate = UnityEngine.Random.Range(0f, 1f) < hardRate ? DataCtrl.Instance.commonData.hardDpsRate : DataCtrl.Instance.commonData.normalDpsRate;
+            rate = float.Parse(dpsRate);
         }
-        return Mathf.Ceil(data.GetDps() * rate);
+        return Mathf.Ceil(DataCtrl.Instance.GetDps() * rate);
     }
 
     public bool IsBounce()
@@ -275,11 +273,11 @@ public class UtilsCtrl : MonoBehaviour
     {
         if (num >= 1000000)
         {
-            return (num / 1000000f).ToString("0.#", CultureInfo.InvariantCulture) + "M";
+            return (num / 1000000f).ToString("0.#") + "M";
         }
         if (num >= 1000)
         {
-            return (num / 1000f).ToString("0.#", CultureInfo.InvariantCulture) + "K";
+            return (num / 1000f).ToString("0.#") + "K";
         }
         return num.ToString();
     }
@@ -310,26 +308,24 @@ public class UtilsCtrl : MonoBehaviour
     /// </summary>
     public void ShowDrop(List<DropData> drops, bool fromChest)
     {
-        DataCtrl data = DataCtrl.Instance;
-        Localization text = data.localizationData;
-        string desc = text.obtain;
+        string desc = DataCtrl.Instance.localizationData.obtain;
         for (int i = 0; i < drops.Count; i++)
         {
             DropData drop = drops[i];
             if (drop.dropType == DropType.COIN || drop.dropType == DropType.NOADSCOIN)
             {
                 GameObject.Find("Canvas").GetComponent<UICtrl>().AddCoinsAndRefreshUpgrade(drop.num);
-                desc += "\n" + text.coins + " +" + drop.num;
+                desc += "\n" + DataCtrl.Instance.localizationData.coins + " +" + drop.num;
             }
             else if (drop.dropType == DropType.CAR)
             {
-                data.SetCarUnlocked(drop.id);
-                desc += "\n" + text.unlocked + ": " + data.carLists[drop.id].desc;
+                DataCtrl.Instance.SetCarUnlocked(drop.id);
+                desc += "\n" + DataCtrl.Instance.localizationData.unlocked + ": " + DataCtrl.Instance.carLists[drop.id].desc;
             }
             else if (drop.dropType == DropType.SKIN)
             {
-                data.SetSceneUnlocked(drop.id);
-                desc += "\n" + text.unlocked + ": " + data.sceneLists[drop.id].desc;
+                DataCtrl.Instance.SetSceneUnlocked(drop.id);
+                desc += "\n" + DataCtrl.Instance.localizationData.unlocked + ": " + DataCtrl.Instance.sceneLists[drop.id].desc;
             }
             else
             {
@@ -338,11 +334,11 @@ public class UtilsCtrl : MonoBehaviour
                 UpgradeAnimEvent upgrade = GameObject.Find("Canvas/StartObject/UpgradeObject").GetComponent<UpgradeAnimEvent>();
                 if (upgrade.GetNextCost(drop.id) >= 0)
                 {
-                    data.SetUpgradeLv(drop.id);
+                    DataCtrl.Instance.SetUpgradeLv(drop.id);
                     upgrade.OnBtnFunc(1);
                 }
-                string[] names = { text.fireSpeed, text.firePower, text.coinsBonus, text.offlineBonus };
-                desc += "\n" + names[drop.id] + " " + text.level + " " + (upgrade.GetLevel(drop.id) + 1);
+                string[] names = { DataCtrl.Instance.localizationData.fireSpeed, DataCtrl.Instance.localizationData.firePower, DataCtrl.Instance.localizationData.coinsBonus, DataCtrl.Instance.localizationData.offlineBonus };
+                desc += "\n" + names[drop.id] + " " + DataCtrl.Instance.localizationData.level + " " + (upgrade.GetLevel(drop.id) + 1);
             }
         }
         dropText.text = desc;

@@ -57,11 +57,6 @@ namespace UnityEngine
             return id;
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().FullName + ")";
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Cloner.Clone(original);
@@ -98,18 +93,6 @@ namespace UnityEngine
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go == null ? null : go.transform; } }
 
-        public override string name
-        {
-            get { return go == null ? "" : go.name; }
-            set
-            {
-                if (go != null)
-                {
-                    go.name = value;
-                }
-            }
-        }
-
         public string tag { get { return go.tag; } }
 
         public T GetComponent<T>()
@@ -135,10 +118,6 @@ namespace UnityEngine
 
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         public GameObject(string name)
         {

@@ -82,7 +82,6 @@ namespace UnityEngine
         public Material material
         {
             get { return mat ?? (mat = new Material()); }
-            set { mat = value; }
         }
     }
 

@@ -2,42 +2,22 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameSession;
 
 public class AdOfferTests
 {
     const string P = "Canvas/StartObject/OverPanel/";
 
-    static bool On(string path)
-    {
-        GameObject go = Commands.Find(path);
-        return go != null && go.activeInHierarchy;
-    }
-
-    static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
     static UICtrl Ui { get { return GameObject.Find("Canvas").GetComponent<UICtrl>(); } }
 
     static bool Until(Func<bool> done, float seconds)
     {
         for (float t = 0; t < seconds && !done(); t += 0.25f)
         {
-            GameSession.Run("wait 0.25");
+            Run("wait 0.25");
         }
         return done();
-    }
-
-    static string NewPrefs(string lines)
-    {
-        string path = Path.Combine(Path.GetTempPath(), "ads-" + Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllText(path, lines);
-        return path;
-    }
-
-    static string Saved(string key)
-    {
-        string line = File.ReadAllLines(GameSession.PrefsPath).FirstOrDefault(l => l.StartsWith(key + "\t"));
-        return line == null ? null : line.Split('\t')[2];
     }
 
     // Only chest id (none if negative) is offered.
@@ -54,20 +34,20 @@ public class AdOfferTests
     // Starts a round with the vehicle still, so the first ball that falls on it hits.
     static void RoundUntilHit()
     {
-        GameSession.Run("press 540 1000\nrelease");
+        Run("press 540 1000\nrelease");
         Assert.True(Until(() => On(P + "Revive"), 20));
     }
 
     [Fact]
     public void HitOpensReviveCountdownAndReviveAdResumesOnClearedField()
     {
-        GameSession.Start();
+        Start();
         RoundUntilHit();
         Assert.Equal(GameStatus.GAMEPAUSE, Status);
-        string shown = GameSession.Run("wait 1.1\nshow");
+        string shown = Run("wait 1.1\nshow");
         Assert.Contains(P + "Revive/reviveTime: 4", shown);
 
-        string log = GameSession.Run("click " + P + "Revive Reveie\nwait 0.017");
+        string log = Run("click " + P + "Revive Reveie\nwait 0.017");
         Assert.Contains("rewarded ad shown", log);
         Assert.False(On("Canvas/StartObject/OverPanel"));
         Assert.Equal(GameStatus.GAMING, Status);
@@ -79,15 +59,15 @@ public class AdOfferTests
     [Fact]
     public void ChestAfterSecondHitOpensThroughItsClipAndGrantsThenOverScreen()
     {
-        GameSession.Start();
+        Start();
         OnlyChest(0);
         RoundUntilHit();
-        GameSession.Run("click " + P + "Revive Reveie");
+        Run("click " + P + "Revive Reveie");
         Assert.True(Until(() => Status == GameStatus.GAMEOVER, 30));
         Assert.True(On(P + "Chest"));
         Assert.False(On(P + "Over"));
 
-        string log = GameSession.Run("click " + P + "Chest BtnOpen\nwait 0.5\nshow");
+        string log = Run("click " + P + "Chest BtnOpen\nwait 0.5\nshow");
         Assert.Contains("rewarded ad shown", log);
         Assert.Equal("1", Saved(DataObject.FIRESPEEDLV));
         Assert.Contains("Canvas/dropText: " + DataCtrl.Instance.localizationData.obtain, log);
@@ -99,18 +79,18 @@ public class AdOfferTests
     [Fact]
     public void CountdownEndOffersChestSkipShowsOverAndDoubleCoinsSavesThem()
     {
-        GameSession.Start();
+        Start();
         OnlyChest(4);
         RoundUntilHit();
         Ui.AddCoins(7);
-        GameSession.Run("wait 6.1");
+        Run("wait 6.1");
         Assert.True(On(P + "Chest"));
 
-        string log = GameSession.Run("click " + P + "Chest BtnSkip\nwait 0.1\nshow");
+        string log = Run("click " + P + "Chest BtnSkip\nwait 0.1\nshow");
         Assert.Contains("interstitial ad shown", log);
         Assert.Contains(P + "Over/doubleCoins/gameCoins: +7", log);
         Assert.Equal("7", Saved(DataObject.COINSAMOUNT));
-        log = GameSession.Run("click " + P + "Over DoubleCoins\nwait 0.1\nshow");
+        log = Run("click " + P + "Over DoubleCoins\nwait 0.1\nshow");
         Assert.Contains("Canvas/gameCoins: 14", log);
         Assert.Equal("14", Saved(DataObject.COINSAMOUNT));
         Assert.Equal("1", Saved(DataObject.DOUBLEADSAMOUNT));
@@ -120,16 +100,16 @@ public class AdOfferTests
     [Fact]
     public void EndlessDoubleScoreDoublesAndSetsNewBest()
     {
-        GameSession.Start(NewPrefs("CurrentStage\ti\t19\nCurrentMode\ti\t1\nBestScoreEndless\ti\t5\n"));
+        Start(Prefs("CurrentStage i 19\nCurrentMode i 1\nBestScoreEndless i 5\n"));
         OnlyChest(-1);
-        GameSession.Run("press 540 1000\nrelease");
+        Run("press 540 1000\nrelease");
         Ui.AddScore(4);
         Assert.True(Until(() => On(P + "Revive"), 60));
-        string log = GameSession.Run("click " + P + "Revive NoThanks\nwait 0.1\nshow");
+        string log = Run("click " + P + "Revive NoThanks\nwait 0.1\nshow");
         Assert.Contains(P + "Over/doubleScores/highestScore: 8", log);
         Assert.Contains("Leaderboard endless: posted 4 ", log);
 
-        log = GameSession.Run("click " + P + "Over DoubleScore\nwait 0.1\nshow");
+        log = Run("click " + P + "Over DoubleScore\nwait 0.1\nshow");
         Assert.Contains("Canvas/gameScore: 8", log);
         Assert.Contains("Leaderboard endless: posted 8 ", log);
         Assert.Equal("8", Saved(DataObject.BESTSCOREENDLESS));
@@ -140,13 +120,13 @@ public class AdOfferTests
     {
         // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
         DateTime before = DateTime.Now;
-        GameSession.Start(NewPrefs("LastOfflineTime\ts\t" + before.AddSeconds(-100).ToString("o") + "\n"));
+        Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o") + "\n"));
         int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
-        string shown = Commands.Find("Canvas/OfflinePanel/offlineCoin").GetComponent<Text>().text;
+        string shown = Text("Canvas/OfflinePanel/offlineCoin");
         Assert.StartsWith("X ", shown);
         int coins = int.Parse(shown.Substring(2));
         Assert.InRange(coins, 100, away);
-        GameSession.Run("click Canvas/OfflinePanel BtnGetOfflineCoins true\nwait 0.1");
+        Run("click Canvas/OfflinePanel BtnGetOfflineCoins true\nwait 0.1");
         Assert.Equal((2 * coins).ToString(), Saved(DataObject.COINSAMOUNT));
         Assert.False(On("Canvas/OfflinePanel"));
     }
@@ -155,16 +135,16 @@ public class AdOfferTests
     [Fact]
     public void AdCountsUnlockVehiclesAtTheNextRun()
     {
-        string prefs = NewPrefs("VideoAdsAmount\ti\t2\nDoubleAdsAmount\ti\t1\n");
-        GameSession.Start(prefs);
+        string prefs = Prefs("VideoAdsAmount i 2\nDoubleAdsAmount i 1\n");
+        Start(prefs);
         RoundUntilHit();
-        GameSession.Run("click " + P + "Revive Reveie\nwait 0.1");
+        Run("click " + P + "Revive Reveie\nwait 0.1");
         Assert.Equal("3", Saved(DataObject.VIDEOADSAMOUNT));
         Assert.Null(Saved(DataObject.CARSTATE + 3));
 
         File.WriteAllLines(prefs, File.ReadAllLines(prefs).Where(l => !l.StartsWith(DataObject.LASTOFFLINETIME)));
-        GameSession.Start(prefs);
-        Assert.Contains(DataCtrl.Instance.carLists[3].desc, GameSession.Run("show"));
+        Start(prefs);
+        Assert.Contains(DataCtrl.Instance.carLists[3].desc, Run("show"));
         Assert.Equal("1", Saved(DataObject.CARSTATE + 3));
         Assert.Null(Saved(DataObject.CARSTATE + 4));
     }
@@ -173,14 +153,14 @@ public class AdOfferTests
     public void InterstitialsAtRestartAndOverOnlyWithoutNoAds()
     {
         const string restart = "press 540 1000\nrelease\nwait 1\nclick Canvas/PausePanel OnBtnPause\nclick Canvas/PausePanel OnBtnRestart\nwait 0.1";
-        GameSession.Start();
-        Assert.Contains("interstitial ad shown", GameSession.Run(restart));
+        Start();
+        Assert.Contains("interstitial ad shown", Run(restart));
 
         DataCtrl.Instance.SetNoAds(1);
-        string log = GameSession.Run(restart);
+        string log = Run(restart);
         OnlyChest(-1);
         RoundUntilHit();
-        log += GameSession.Run("click " + P + "Revive NoThanks\nwait 0.1");
+        log += Run("click " + P + "Revive NoThanks\nwait 0.1");
         Assert.True(On(P + "Over"));
         Assert.DoesNotContain("interstitial", log);
     }

@@ -1,31 +1,26 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameSession;
 
 public class BossTests
 {
-    static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
-    static bool On(string path) { return Commands.Find(path).activeInHierarchy; }
     static float Fill(string path) { return Commands.Find(path).transform.GetChild(0).GetComponent<Image>().fillAmount; }
     static float Life { get { return float.Parse(Text("Canvas/stageObj/progressText")); } }
     static float Score { get { return float.Parse(Text("Canvas/gameScore")); } }
     static float CarX { get { return GameObject.Find("Character").transform.position.x; } }
     static float Bar { get { return Commands.Find("Canvas/stageObj/lifeBar").GetComponent<Image>().fillAmount; } }
-    static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
     static GameObject[] Tagged(string tag) { return Host.AllObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
 
     // A saved classic stage (zero-based) whose boss has 20 x DPS life; setup changes data, then the round starts.
     static void StartOn(int stage, Action setup = null)
     {
-        string path = Path.Combine(Path.GetTempPath(), "arcade-test-" + Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllText(path, "CurrentStage\ti\t" + stage + "\n");
-        GameSession.Start(path);
+        Start(Prefs("CurrentStage i " + stage + "\n"));
         Row(stage, 20);
         setup?.Invoke();
-        GameSession.Run("press 540 1000");
+        Run("press 540 1000");
     }
 
     // A player's steps of 0.1 s: near x(), clear of the balls' ways.
@@ -34,7 +29,7 @@ public class BossTests
         for (float s = 0; s < seconds; s += 0.1f)
         {
             float to = Enumerable.Range(-10, 21).Select(i => i * 0.05f).OrderBy(c => Mathf.Abs(c - x()) + 10 * Tagged("Enemy").Count(b => Danger(b, c))).First();
-            GameSession.Run("press " + (int)((0.5625f - to) / 1.125f * 1080) + " 1000\nwait 0.0833");
+            Run("press " + (int)((0.5625f - to) / 1.125f * 1080) + " 1000\nwait 0.0833");
         }
     }
 
@@ -42,7 +37,7 @@ public class BossTests
     static bool Danger(GameObject b, float c)
     {
         Vector3 p = b.transform.position, v = b.GetComponent<Rigidbody>().velocity;
-        float t = (v.y + Mathf.Sqrt(v.y * v.y + 3 * (p.y + 0.76f))) / 1.5f, x = p.x + v.x * t;
+        float t = (v.y + (float)Math.Sqrt(v.y * v.y + 3 * (p.y + 0.76f))) / 1.5f, x = p.x + v.x * t;
         return t < 0.8f && (Mathf.Abs(c - x) < 0.2f || ((x - CarX) * (x - c) < 0 && Mathf.Abs(x - CarX) + 0.2f > 1.2f * t));
     }
 
@@ -94,13 +89,13 @@ public class BossTests
         Assert.True(On("Canvas/warning") && warning.isPlaying && On("Canvas/stageObj/lifeBar"));
         // Life = parm2 20 x DPS 2.
         Assert.True(Tagged("Boss").Length == 1 && Life == 40);
-        GameSession.Run("wait 2.9");
+        Run("wait 2.9");
         Assert.True(On("Canvas/warning") && Tagged("Enemy").Length == 0);
 
-        GameSession.Run("wait 0.2");
+        Run("wait 0.2");
         Assert.False(On("Canvas/warning") || warning.isPlaying);
         Assert.True(Status == GameStatus.BOSSING && Tagged("Enemy").Length > 0);
-        GameSession.Run("wait 0.7");
+        Run("wait 0.7");
         Assert.True(Life < 40);
         Assert.Equal(Life / 40, Bar, 3);
         Assert.Equal(40 - Life, Score);
@@ -152,7 +147,7 @@ public class BossTests
     // The car's x before one frame's move toward the far side.
     static float Run1(float x)
     {
-        GameSession.Run("press " + (x > 0 ? 1080 : 0) + " 1000");
+        Run("press " + (x > 0 ? 1080 : 0) + " 1000");
         return x;
     }
 
@@ -162,12 +157,12 @@ public class BossTests
         StartOn(4, () => Row(4, 1));
         for (int i = 0; i < 300 && Tagged("Boss").Length > 0; i++)
         {
-            GameSession.Run("wait 0.017");
+            Run("wait 0.017");
         }
         Assert.True(Tagged("Boss").Length + Tagged("Enemy").Length == 0);
         Assert.DoesNotContain(Host.AllObjects, g => g.activeInHierarchy && g.GetComponent<Bullet>() != null);
         Assert.True(Text("Canvas/stageObj/stageNow") == "6" && !On("Canvas/stageObj/lifeBar") && Status == GameStatus.GAMING);
-        Assert.Contains("CurrentStage\ti\t5\n", File.ReadAllText(GameSession.PrefsPath));
+        Assert.Equal("5", Saved("CurrentStage"));
     }
 
     [Fact]
@@ -214,6 +209,12 @@ public class BossTests
         Play(row.param1 - 1, () => sats[0].transform.position.x);
         Assert.Equal(0.5f, sats[0].transform.position.y, 3);
         Assert.True(float.Parse(num.text) < satLife);
+        Assert.Equal(satLife - float.Parse(num.text), life - Life);
+        // Under the mad buff a satellite hit still hurts the boss by what the satellite lost.
+        GameObject.Find("BossObject").GetComponent<BossCtrl>().Mad();
+        life = Life;
+        satLife = float.Parse(num.text);
+        sats[0].GetComponent<Satellite>().EnemyBossHurt(1, sats[0].transform.position);
         Assert.Equal(satLife - float.Parse(num.text), life - Life);
         Play(0.5f, BossX);
         Assert.NotEqual(0.5f, sats[1].transform.position.y, 3);

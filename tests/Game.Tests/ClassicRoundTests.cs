@@ -1,30 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static GameSession;
 
 public class ClassicRoundTests
 {
     static DataCtrl Data { get { return DataCtrl.Instance; } }
     static Localization Lang { get { return DataCtrl.Instance.localizationData; } }
-    static string Run(string commands) { return GameSession.Run(commands); }
-    static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
     static ScreenEdge Edge { get { return UtilsCtrl.Instance.screenEdge; } }
-    static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
-    static bool On(string path) { return Commands.Find(path).activeInHierarchy; }
     static string Stage { get { return Text("Canvas/stageObj/stageNow") + Text("Canvas/stageObj/stageNext") + Text("Canvas/stageObj/progressText"); } }
     static float CarX { get { return GameObject.Find("Character").transform.position.x; } }
+    static bool Near(Vector3 a, Vector3 b, float d) { return Mathf.Abs(a.x - b.x) < d && Mathf.Abs(a.y - b.y) < d; }
     static List<GameObject> Active<T>() { return Host.AllObjects.Where(g => g.activeInHierarchy && g.GetComponent(typeof(T)) != null).ToList(); }
-    static bool Saved(string line) { return File.ReadAllText(GameSession.PrefsPath).Contains(line.Replace(" ", "\t") + "\n"); }
-    static string Prefs(string lines)
-    {
-        string path = Path.GetTempFileName();
-        File.WriteAllText(path, lines.Replace(" ", "\t") + "\n");
-        return path;
-    }
 
     // A player: dodge a low ball, else pick up a coin, else lead the lowest high ball.
     static void Play(float seconds, Func<bool> until)
@@ -56,7 +45,7 @@ public class ClassicRoundTests
     [Fact]
     public void PressOnGameAreaStartsRoundButNotOnUi()
     {
-        GameSession.Start();
+        Start();
         Run("press 540 1000 Canvas/StartObject/Menu/BtnRank\nrelease\nwait 0.5");
         Assert.True(Status == GameStatus.READY && On("Canvas/StartObject/Menu"));
         Run("press 540 1000\nrelease");
@@ -69,7 +58,7 @@ public class ClassicRoundTests
     public void HoldingSteersInsideEdgesAndFiresVolleysReleaseStops()
     {
         // Fire speed 20 over fsMax 10: ten slots of two bullets 0.02 apart.
-        GameSession.Start(Prefs("FireSpeedLv i 18"));
+        Start(Prefs("FireSpeedLv i 18"));
         Run("press 0 1000\nwait 1");
         Assert.Equal(Edge.leftBorder - 0.02f, CarX, 3);
         List<float> pair = Active<Bullet>().GroupBy(b => Math.Round(b.transform.position.y, 3)).First(g => g.Count() == 2).Select(b => b.transform.position.x).ToList();
@@ -84,7 +73,7 @@ public class ClassicRoundTests
     [Fact]
     public void BallsSpawnBounceLoseNumbersSplitAndScore()
     {
-        GameSession.Start();
+        Start();
         Run("press 540 1000\nrelease");
         var spawns = new List<float>();
         var seen = new Dictionary<GameObject, Vector2>();   // number, vertical speed
@@ -94,7 +83,7 @@ public class ClassicRoundTests
             List<GameObject> now = Active<Enemy>();
             foreach (GameObject gone in seen.Keys.Except(now).ToList())
             {
-                split |= gone.GetComponent<Enemy>().GetEnemyData().size > 0 && now.Count(b => !seen.ContainsKey(b) && (b.transform.position - gone.transform.position).magnitude < 0.05f) == 2;
+                split |= gone.GetComponent<Enemy>().GetEnemyData().size > 0 && now.Count(b => !seen.ContainsKey(b) && Near(b.transform.position, gone.transform.position, 0.05f)) == 2;
                 seen.Remove(gone);
             }
             foreach (GameObject b in now)
@@ -131,13 +120,13 @@ public class ClassicRoundTests
     [Fact]
     public void CoinTouchingVehicleFliesToCounterAndAdds()
     {
-        GameSession.Start();
+        Start();
         Run("press 540 1000");
         Play(20, () => Active<Coin>().Any(c => c.GetComponent<Coin>().isCollected));
         GameObject coin = Active<Coin>().First(c => c.GetComponent<Coin>().isCollected);
         int shown = int.Parse(Text("Canvas/gameCoins"));
         Run("release\nwait 0.99");
-        Assert.True((new Vector3(Edge.rightBorder + 0.05f, Edge.topBorder - 0.08f, 0) - coin.transform.position).magnitude < 0.01f);
+        Assert.True(Near(new Vector3(Edge.rightBorder + 0.05f, Edge.topBorder - 0.08f, 0), coin.transform.position, 0.01f));
         Run("wait 0.1");
         Assert.False(coin.activeSelf);
         Assert.True(int.Parse(Text("Canvas/gameCoins")) >= shown + coin.GetComponent<Coin>().GetCoins());
@@ -146,7 +135,7 @@ public class ClassicRoundTests
     [Fact]
     public void StageKillsShowLevelUpAndStartNextStage()
     {
-        GameSession.Start();
+        Start();
         StageList stage = Data.stageLists[0];
         stage.parm1 = 3;   // a short stage
         Data.stageLists[0] = stage;
@@ -154,13 +143,13 @@ public class ClassicRoundTests
         Play(30, () => On("Canvas/levelUp"));
         Assert.True(Text("Canvas/levelUp") == Lang.levelUp && Data.currentStage == 0);
         Run("release\nwait 2");
-        Assert.True(!On("Canvas/levelUp") && Saved("CurrentStage i 1") && Stage == "230%" && Status == GameStatus.GAMING);
+        Assert.True(!On("Canvas/levelUp") && Saved("CurrentStage") == "1" && Stage == "230%" && Status == GameStatus.GAMING);
     }
 
     [Fact]
     public void HitWithoutReviveEndsOnOverScreenAndRestartShowsMenuWithSavedCoins()
     {
-        GameSession.Start();
+        Start();
         UtilsCtrl.Instance.reviveTimes = 0;
         UtilsCtrl.Instance.isChestOpend = true;
         Run("press 540 1000");
@@ -174,7 +163,7 @@ public class ClassicRoundTests
         int coins = Data.coinsAmount;
         string score = Text("Canvas/gameScore");
         Assert.True(On("Canvas/StartObject/OverPanel/Over") && Text("Canvas/StartObject/OverPanel/Over/doubleCoins/gameCoins") == "+" + coins);
-        Assert.True(Saved("CoinsAmount i " + coins) && Saved("BestScore i " + score));
+        Assert.True(Saved("CoinsAmount") == coins.ToString() && Saved("BestScore") == score);
 
         Run("click Canvas/StartObject/OverPanel/Over Restart\nwait 0.5");
         Assert.True(Status == GameStatus.READY && On("Canvas/StartObject/Menu") && !On("Canvas/StartObject/OverPanel") && !On("Canvas/stageObj"));
@@ -189,7 +178,7 @@ public class ClassicRoundTests
         var bombs = new Dictionary<int, float[]> { { 10, new[] { 0.08f } }, { 11, new[] { 0.03f, 0.05f, 0.07f, 0.09f, 0.11f } }, { 12, new[] { 0.03f, 0.034f, 0.038f, 0.042f, 0.046f } } };
         foreach (int car in bombs.Keys)
         {
-            GameSession.Start(Prefs("CarState_" + car + " i 1"));
+            Start(Prefs("CarState_" + car + " i 1"));
             Run("click Canvas/CarObject OnBtnCar " + car + "\npress 540 1000\nwait 0.8");
             float[] xs = Active<Bullet>().Where(b => b.layer == 21).Select(b => (float)Math.Round(b.transform.position.x, 3)).ToArray();
             Assert.Equal(bombs[car].Concat(bombs[car].Select(x => -x)).OrderBy(x => x), xs.Distinct().OrderBy(x => x));
@@ -204,7 +193,7 @@ public class ClassicRoundTests
     {
         // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
         DateTime before = DateTime.Now;
-        GameSession.Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o")));
+        Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o")));
         int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
         string shown = Text("Canvas/OfflinePanel/offlineCoin");
         Assert.StartsWith("X ", shown);
@@ -213,10 +202,10 @@ public class ClassicRoundTests
         Run("click Canvas/StartObject/UpgradeObject OnBtnUpgrade 0");
         Assert.Equal(Lang.notEnoughCoins, Text("Canvas/StartObject/UpgradeObject/tips"));
         Run("click Canvas/OfflinePanel BtnGetOfflineCoins false");
-        Assert.True(!On("Canvas/OfflinePanel") && Text("Canvas/gameCoins") == coins.ToString() && Saved("CoinsAmount i " + coins));
+        Assert.True(!On("Canvas/OfflinePanel") && Text("Canvas/gameCoins") == coins.ToString() && Saved("CoinsAmount") == coins.ToString());
         Assert.Equal("", Text("Canvas/StartObject/UpgradeObject/tips"));
         // Capped by offlineTimeCountMax.
-        GameSession.Start(Prefs("LastOfflineTime s " + DateTime.Now.AddDays(-2).ToString("o")));
+        Start(Prefs("LastOfflineTime s " + DateTime.Now.AddDays(-2).ToString("o")));
         Assert.Equal("X " + Data.commonData.offlineTimeCountMax, Text("Canvas/OfflinePanel/offlineCoin"));
     }
 
@@ -226,8 +215,8 @@ public class ClassicRoundTests
         DateTime today = DateTime.Now;
         foreach (int[] c in new[] { new[] { -1, 4 }, new[] { 0, 3 }, new[] { -3, 1 } })
         {
-            GameSession.Start(Prefs("ContinuousLoginDays i 3\nLastLoginTime s " + today.AddDays(c[0]).ToString("yyyy-MM-dd")));
-            Assert.True(Data.continuousLoginDays == c[1] && Saved("ContinuousLoginDays i " + c[1]) && Saved("LastLoginTime s " + today.ToString("yyyy-MM-dd")));
+            Start(Prefs("ContinuousLoginDays i 3\nLastLoginTime s " + today.AddDays(c[0]).ToString("yyyy-MM-dd")));
+            Assert.True(Data.continuousLoginDays == c[1] && Saved("ContinuousLoginDays") == c[1].ToString() && Saved("LastLoginTime") == today.ToString("yyyy-MM-dd"));
         }
     }
 }

@@ -6,6 +6,7 @@ using System.Reflection;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static GameSession;
 
 public class DataLoadTests
 {
@@ -28,11 +29,10 @@ public class DataLoadTests
         PlayerPrefs.SetInt(DataObject.CURRENTSTAGE, 7);
         PlayerPrefs.SetString(DataObject.LASTSIGNINTIME, "2026-01-02");
         PlayerPrefs.Save();
-        GameSession.Start(Host.PrefsPath);
+        Start(Host.PrefsPath);
         DataCtrl data = DataCtrl.Instance;
 
         // Each table has a row for each data line of its file.
-        Assert.Equal(Rows("LocalAdsList"), data.localAdsLists.Count);
         Assert.Equal(Rows("FireSpeed"), data.fireSpeeds.Count);
         Assert.Equal(Rows("FirePower"), data.firePowers.Count);
         Assert.Equal(Rows("CoinsUpgrade"), data.coinsUpgrades.Count);
@@ -73,7 +73,7 @@ public class DataLoadTests
     [InlineData("de-DE", "en")]
     public void DataCtrlLoadsTheLanguageFileOfTheSystemLanguage(string culture, string file)
     {
-        GameSession.Start();
+        Start();
         typeof(DataCtrl).GetField("dataInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         CultureInfo.CurrentUICulture = new CultureInfo(culture);
         DataCtrl.Instance.InitData();

@@ -1,16 +1,15 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameSession;
 
 public class EndlessTests
 {
     // An endless round ready to start: stage 20 reached, endless mode chosen.
     static string Start(string extraPrefs = "")
     {
-        string prefs = Path.Combine(Path.GetTempPath(), "endless-" + Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllText(prefs, "CurrentStage\ti\t19\nCurrentMode\ti\t1\n" + extraPrefs);
+        string prefs = Prefs("CurrentStage i 19\nCurrentMode i 1\n" + extraPrefs);
         GameSession.Start(prefs);
         return prefs;
     }
@@ -54,7 +53,7 @@ public class EndlessTests
                 return true;
             }
             GameObject prop = chase ? Live("Prop").FirstOrDefault() : null;
-            GameSession.Run((prop == null ? "" : PressAt(prop.transform.position.x)) + "wait 0.1");
+            Run((prop == null ? "" : PressAt(prop.transform.position.x)) + "wait 0.1");
         }
         return done();
     }
@@ -65,14 +64,14 @@ public class EndlessTests
         Start();
         Stage(0, s => { s.smallRate = 1; s.middleRate = 0; s.largeRate = 0; s.number = 2; s.enemyTotal = 3; return s; });
         Stage(1, s => { s.smallRate = 0; s.middleRate = 0; s.largeRate = 1; return s; });
-        Assert.Contains("Canvas/endlessLifeObj/stageEndless: Stage:1", GameSession.Run("press 540 1500\nwait 0.5\nshow"));
+        Assert.Contains("Canvas/endlessLifeObj/stageEndless: Stage:1", Run("press 540 1500\nwait 0.5\nshow"));
 
         int most = 0;
         Until(() => { most = Math.Max(most, DataCtrl.Instance.currentEndlessStage == 0 ? Live("Enemy").Length : 0); return DataCtrl.Instance.currentEndlessStage == 1; }, 60);
         Assert.InRange(most, 1, 2);
-        Assert.Contains("Canvas/endlessLifeObj/stageEndless: Stage:2", GameSession.Run("show"));
+        Assert.Contains("Canvas/endlessLifeObj/stageEndless: Stage:2", Run("show"));
         // Stage 2 spawns only large balls once its weights are taken up.
-        Assert.True(Until(() => Live("Enemy").Any(e => e.transform.parent.name.StartsWith("EnemyL")), 20));
+        Assert.True(Until(() => Live("Enemy").Any(e => e.transform.parent.gameObject.name.StartsWith("EnemyL")), 20));
     }
 
     [Fact]
@@ -80,7 +79,7 @@ public class EndlessTests
     {
         Start();
         Stage(0, s => { s.smallRate = 1; s.middleRate = 0; s.largeRate = 0; return s; });
-        GameSession.Run("press 540 1500\nrelease\nwait 0.2");
+        Run("press 540 1500\nrelease\nwait 0.2");
         UnityEngine.UI.Image bar = Ui.endlessLifeBar;
         GameObject shield = Commands.Find("ParticlePool/particleShield");
         Assert.Equal(0.5f, bar.fillAmount);
@@ -88,13 +87,13 @@ public class EndlessTests
         Assert.True(Until(() => bar.fillAmount < 0.5f, 40));
         Assert.Equal(0.25f, bar.fillAmount);
         Assert.True(shield.activeSelf);
-        GameSession.Run("wait 2.8");
+        Run("wait 2.8");
         Assert.True(shield.activeSelf);
-        GameSession.Run("wait 0.3");
+        Run("wait 0.3");
         Assert.False(shield.activeSelf);
 
         Assert.True(Until(() => bar.fillAmount == 0, 40));
-        Assert.True(Commands.Find("Canvas/StartObject/OverPanel/Revive").activeInHierarchy);
+        Assert.True(On("Canvas/StartObject/OverPanel/Revive"));
     }
 
     [Fact]
@@ -102,13 +101,13 @@ public class EndlessTests
     {
         Start();
         Stage(0, s => { s.smallRate = 0; s.middleRate = 1; s.largeRate = 0; return s; });
-        GameSession.Run("press 540 1500\nrelease\nwait 0.2");
+        Run("press 540 1500\nrelease\nwait 0.2");
         UtilsCtrl.Instance.reviveTimes = 0;
 
         Assert.True(Until(() => Ui.endlessLifeBar.fillAmount < 0.5f, 40));
         Assert.Equal(0f, Ui.endlessLifeBar.fillAmount);
         Assert.False(Commands.Find("ParticlePool/particleShield").activeSelf);
-        Assert.Equal(GameStatus.GAMEOVER, GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus());
+        Assert.Equal(GameStatus.GAMEOVER, Status);
     }
 
     [Fact]
@@ -118,16 +117,16 @@ public class EndlessTests
         OnlyProp((int)PropIds.PROP_ICE);
         GameObject card = Commands.Find("Canvas/buff_obj/BuffCard(Clone)");
         GameObject slot = Commands.Find("Canvas/buff_obj/buff_ice");
-        GameSession.Run("press 540 1500");
+        Run("press 540 1500");
         Assert.True(Until(() => card.activeSelf, 30, true));
         Stage(0, s => { s.propRate = 0; return s; });
 
         GameObject[] balls = Live("Enemy");
         Vector3[] at = balls.Select(b => b.transform.position).ToArray();
-        GameSession.Run("release\nwait 2");
+        Run("release\nwait 2");
         Assert.Equal(at, balls.Select(b => b.transform.position).ToArray());
         Assert.True(slot.activeSelf);
-        GameSession.Run("wait 3.5");
+        Run("wait 3.5");
         Assert.False(slot.activeSelf);
         Assert.NotEqual(at, balls.Select(b => b.transform.position).ToArray());
     }
@@ -140,7 +139,7 @@ public class EndlessTests
         Stage(0, s => { s.smallRate = 1; s.middleRate = 0; s.largeRate = 0; s.number = 1; return s; });
         GameObject boom = Commands.Find("ParticlePool/particleBoom");
         GameObject[] before = null;
-        GameSession.Run("press 540 1500");
+        Run("press 540 1500");
         Assert.True(Until(() =>
         {
             if (boom.activeSelf)
@@ -167,7 +166,7 @@ public class EndlessTests
         mad.parm2 = 10;
         DataCtrl.Instance.endlessProps[2] = mad;
         GameObject slot = Commands.Find("Canvas/buff_obj/buff_mad");
-        GameSession.Run("press 540 1500");
+        Run("press 540 1500");
         Assert.True(Until(() => GameObject.Find("PropPool").GetComponent<PropObject>().IsMad(), 30, true));
         OnlyProp((int)PropIds.PROP_ADD_LIFE);
 
@@ -192,35 +191,35 @@ public class EndlessTests
         large.rate = 0.5f;
         large.reward = 10;
         DataCtrl.Instance.bounceBalls[2] = large;
-        GameSession.Run("press 540 1500\nrelease");
+        Run("press 540 1500\nrelease");
         Assert.True(Until(() => Live("Enemy").Length > 0, 3));
         Enemy ball = Live("Enemy")[0].GetComponent<Enemy>();
         float num = ball.GetEnemyData().num;
         // The vehicle waits at the far edge without firing.
-        GameSession.Run(PressAt(ball.transform.position.x > 0 ? -0.54f : 0.54f) + "wait 0.5\nrelease");
+        Run(PressAt(ball.transform.position.x > 0 ? -0.54f : 0.54f) + "wait 0.5\nrelease");
 
         Assert.True(Until(() => ball.GetEnemyData().bounceTimes == 0, 10));
         Assert.Equal(num * 1.5f, ball.GetEnemyData().num);
-        GameSession.Run("wait 6");
+        Run("wait 6");
         Assert.Equal(num * 1.5f, ball.GetEnemyData().num);
 
-        Assert.True(Until(() => { GameSession.Run(PressAt(ball.transform.position.x)); return Ui.gameScore.text != "0"; }, 5));
+        Assert.True(Until(() => { Run(PressAt(ball.transform.position.x)); return Ui.gameScore.text != "0"; }, 5));
         Assert.Equal(0, int.Parse(Ui.gameScore.text) % 10);
     }
 
     [Fact]
     public void EndlessBestScoreIsKeptApartFromTheClassicOne()
     {
-        string prefs = Start("BestScore\ti\t500\n");
-        Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:0", GameSession.Run("show"));
-        GameSession.Run("press 540 1500\nwait 0.2");
+        string prefs = Start("BestScore i 500\n");
+        Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:0", Run("show"));
+        Run("press 540 1500\nwait 0.2");
         UtilsCtrl.Instance.reviveTimes = 0;
-        Assert.True(Until(() => GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus() == GameStatus.GAMEOVER, 60));
+        Assert.True(Until(() => Status == GameStatus.GAMEOVER, 60));
         string score = Ui.gameScore.text;
         Assert.NotEqual("0", score);
 
         GameSession.Start(prefs);
-        Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:" + score, GameSession.Run("show"));
-        Assert.Contains("BestScore\ti\t500\n", File.ReadAllText(prefs));
+        Assert.Contains("Canvas/StartObject/Menu/gameBestScore: Best:" + score, Run("show"));
+        Assert.Equal("500", Saved("BestScore"));
     }
 }

@@ -1,13 +1,15 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Starts the game as play/ does, on a fresh PlayerPrefs file (or a given one, to test what lasts
 /// between runs), and runs typed commands. Everything printed is kept in Log. The previous
-/// session's prefs file is deleted when another one starts.
+/// session's prefs file is deleted when another one starts. Also reads what the game shows and saved.
 /// </summary>
 public static class GameSession
 {
@@ -19,7 +21,7 @@ public static class GameSession
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
         Log = new StringWriter();
-        Host.PrefsPath = prefsPath ?? Path.Combine(Path.GetTempPath(), "arcade-test-" + Guid.NewGuid().ToString("N") + ".txt");
+        Host.PrefsPath = prefsPath ?? Prefs("");
         if (lastPrefsPath != null && lastPrefsPath != Host.PrefsPath)
         {
             File.Delete(lastPrefsPath);
@@ -36,10 +38,28 @@ public static class GameSession
         });
     }
 
-    public static string PrefsPath
+    /// <summary>
+    /// A new PlayerPrefs file of the lines "Key type value" (spaces become tabs); returns its path.
+    /// </summary>
+    public static string Prefs(string lines)
     {
-        get { return Host.PrefsPath; }
+        string path = Path.Combine(Path.GetTempPath(), "arcade-test-" + Guid.NewGuid().ToString("N") + ".txt");
+        File.WriteAllText(path, lines.Replace(" ", "\t"));
+        return path;
     }
+
+    /// <summary>
+    /// The value saved for key in the session's prefs file, or null.
+    /// </summary>
+    public static string Saved(string key)
+    {
+        string line = File.ReadAllLines(Host.PrefsPath).FirstOrDefault(l => l.StartsWith(key + "\t"));
+        return line == null ? null : line.Split('\t')[2];
+    }
+
+    public static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
+    public static bool On(string path) { return Commands.Find(path)?.activeInHierarchy == true; }
+    public static GameStatus Status { get { return GameObject.Find("ScriptsMgr").GetComponent<MyGame>().GetStatus(); } }
 
     /// <summary>
     /// Runs the command lines and returns what they printed (Debug.Log lines included).

@@ -1,14 +1,15 @@
 using System.IO;
 using LitJson;
 using Xunit;
+using static GameSession;
 
 public class LaunchTests
 {
     [Fact]
     public void MenuShowsCoinsBestScoreModeAndEndlessLock()
     {
-        GameSession.Start();
-        string shown = GameSession.Run("show");
+        Start();
+        string shown = Run("show");
         JsonData en = JsonMapper.ToObject(File.ReadAllText(Path.Combine(System.AppContext.BaseDirectory, "Resources", "language", "en.json")));
 
         Assert.Contains("Canvas/gameCoins: 0", shown);

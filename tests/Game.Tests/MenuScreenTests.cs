@@ -1,33 +1,20 @@
 using System;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static GameSession;
 
 public class MenuScreenTests
 {
     const string Upgrade = "Canvas/StartObject/UpgradeObject";
 
-    static string StartWith(string prefs)
-    {
-        string path = Path.Combine(Path.GetTempPath(), "arcade-menu-" + Guid.NewGuid().ToString("N") + ".txt");
-        File.WriteAllText(path, prefs.Replace(" ", "\t"));
-        GameSession.Start(path);
-        return path;
-    }
-
-    static string Saved(string path)
-    {
-        return File.ReadAllText(path).Replace("\t", " ");
-    }
-
     [Fact]
     public void BuyingAnUpgradePaysFromShownAndSavedCoinsAndRaisesLevelAndDps()
     {
-        string prefs = StartWith("CoinsAmount i 200\n");
+        Start(Prefs("CoinsAmount i 200\n"));
         float dps = DataCtrl.Instance.GetDps();
-        string shown = GameSession.Run("click " + Upgrade + " OnBtnUpgrade 1\nshow");
+        string shown = Run("click " + Upgrade + " OnBtnUpgrade 1\nshow");
 
         Assert.Contains(Upgrade + "/firePowerLevel: Fire Power Level 2", shown);
         Assert.Contains(Upgrade + "/firePowerCost: 85", shown);
@@ -37,44 +24,44 @@ public class MenuScreenTests
         Assert.Contains("Canvas/gameCoins: 135", shown);
         Assert.Equal(1, DataCtrl.Instance.firePowerLv);
         Assert.True(DataCtrl.Instance.GetDps() > dps);
-        Assert.Contains("CoinsAmount i 135", Saved(prefs));
-        Assert.Contains("FirePowerLv i 1", Saved(prefs));
+        Assert.Equal("135", Saved("CoinsAmount"));
+        Assert.Equal("1", Saved("FirePowerLv"));
     }
 
     [Fact]
     public void UpgradeRefusedAtLastLevelOrWithTooFewCoinsAndWhileARoundRuns()
     {
-        string prefs = StartWith("CoinsAmount i 100\nFireSpeedLv i 24\n");
-        string shown = GameSession.Run("show\nclick " + Upgrade + " OnBtnUpgrade 0\nshow");
+        Start(Prefs("CoinsAmount i 100\nFireSpeedLv i 24\n"));
+        string shown = Run("show\nclick " + Upgrade + " OnBtnUpgrade 0\nshow");
         Assert.Contains(Upgrade + "/fireSpeedCost: MAX", shown);
         Assert.Contains(Upgrade + "/tips: MAX", shown);
         Assert.Equal(24, DataCtrl.Instance.fireSpeedLv);
 
         DataCtrl.Instance.coinsUpgradeLv = 5;
-        shown = GameSession.Run("click " + Upgrade + " OnBtnUpgrade 2\nshow");
+        shown = Run("click " + Upgrade + " OnBtnUpgrade 2\nshow");
         Assert.Contains(Upgrade + "/tips: Not enough coins", shown);
         Assert.Equal(5, DataCtrl.Instance.coinsUpgradeLv);
 
-        GameSession.Run("press 540 1500\nwait 1\nclick " + Upgrade + " OnBtnUpgrade 3");
+        Run("press 540 1500\nwait 1\nclick " + Upgrade + " OnBtnUpgrade 3");
         Assert.Equal(0, DataCtrl.Instance.offlineCoinsLv);
         Assert.Equal(100, DataCtrl.Instance.coinsAmount);
-        Assert.Contains("CoinsAmount i 100", Saved(prefs));
+        Assert.Equal("100", Saved("CoinsAmount"));
     }
 
     [Fact]
     public void PickedSkinIsShownSavedAndUsedByTheNextRoundsBalls()
     {
-        string prefs = StartWith("SceneState_3 i 1\n");
+        Start(Prefs("SceneState_3 i 1\n"));
         GameObject panel = Commands.Find("Canvas/SkinsObject");
-        GameSession.Run("click Canvas/SkinsObject BtnSkins\nwait 0.5\nclick Canvas/SkinsObject OnBtnSkin 3");
+        Run("click Canvas/SkinsObject BtnSkins\nwait 0.5\nclick Canvas/SkinsObject OnBtnSkin 3");
         Assert.True(panel.activeSelf);
         Assert.Equal("skin3", Commands.Find("Canvas/background").GetComponent<Image>().sprite.name);
-        Assert.Contains("CurrentScene i 3", Saved(prefs));
+        Assert.Equal("3", Saved("CurrentScene"));
 
-        GameSession.Run("press 500 500 Canvas/SkinsObject\nrelease\nwait 0.5");
+        Run("press 500 500 Canvas/SkinsObject\nrelease\nwait 0.5");
         Assert.False(panel.activeSelf);
 
-        GameSession.Run("press 540 1500\nwait 4");
+        Run("press 540 1500\nwait 4");
         var balls = Host.AllObjects.Where(o => o.activeInHierarchy && o.GetComponent<Enemy>() != null).Select(o => o.name).ToList();
         Assert.NotEmpty(balls);
         Assert.All(balls, n => Assert.Equal("Scene3", n));
@@ -83,10 +70,10 @@ public class MenuScreenTests
     [Fact]
     public void LockedSkinTellsConditionAndProgressAndIsNotChosen()
     {
-        StartWith("BrokenBalls i 42\nDailyReward i 1\n");
-        string shown = GameSession.Run("click Canvas/SkinsObject BtnSkins\nwait 0.5\nclick Canvas/SkinsObject OnBtnSkin 2\nshow");
+        Start(Prefs("BrokenBalls i 42\nDailyReward i 1\n"));
+        string shown = Run("click Canvas/SkinsObject BtnSkins\nwait 0.5\nclick Canvas/SkinsObject OnBtnSkin 2\nshow");
         Assert.Contains("Canvas/SkinsObject/unlockDesc: Break 100 balls to unlock\\n42/100", shown);
-        shown = GameSession.Run("click Canvas/SkinsObject OnBtnSkin 1\nshow");
+        shown = Run("click Canvas/SkinsObject OnBtnSkin 1\nshow");
         Assert.Contains("Canvas/SkinsObject/unlockDesc: Sign in 3 days to unlock\\n1/3", shown);
         Assert.Equal(0, DataCtrl.Instance.currentScene);
         Assert.Equal(0, DataCtrl.Instance.currLevelSceneId);
@@ -95,17 +82,17 @@ public class MenuScreenTests
     [Fact]
     public void EndlessModeShowsSkin13AndLocksTheSkinButtonUntilClassicComesBack()
     {
-        StartWith("CurrentStage i 19\nCurrentScene i 4\nSceneState_4 i 1\n");
+        Start(Prefs("CurrentStage i 19\nCurrentScene i 4\nSceneState_4 i 1\n"));
         Image background = Commands.Find("Canvas/background").GetComponent<Image>();
         Button btnSkin = Commands.Find("Canvas/StartObject/Menu/BtnSkin").GetComponent<Button>();
         Assert.Equal("skin4", background.sprite.name);
 
-        GameSession.Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode");
+        Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode");
         Assert.Equal("skin13", background.sprite.name);
         Assert.Equal(13, DataCtrl.Instance.currLevelSceneId);
         Assert.False(btnSkin.interactable);
 
-        GameSession.Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode");
+        Run("click Canvas/StartObject/Menu/BtnMode OnBtnMode");
         Assert.Equal("skin4", background.sprite.name);
         Assert.True(btnSkin.interactable);
     }
@@ -113,45 +100,45 @@ public class MenuScreenTests
     [Fact]
     public void OverScreenGrantsSkinsReachedByBrokenBalls()
     {
-        string prefs = StartWith("BrokenBalls i 99\n");
-        string shown = GameSession.Run("press 540 1500\nwait 30\nshow");
+        Start(Prefs("BrokenBalls i 99\n"));
+        string shown = Run("press 540 1500\nwait 30\nshow");
         Assert.Contains("Canvas/StartObject/OverPanel/Over/scoreText", shown);
         Assert.Contains("Canvas/dropText: You got\\nUnlocked: Desert", shown);
-        Assert.Contains("SceneState_2 i 1", Saved(prefs));
-        Assert.DoesNotContain("SceneState_5", Saved(prefs));
+        Assert.Equal("1", Saved("SceneState_2"));
+        Assert.Null(Saved("SceneState_5"));
     }
 
     [Fact]
     public void SigningInOnceADayGrantsTheAwardCountsAndSavesTheDay()
     {
         string today = DateTime.Now.ToString("yyyy-MM-dd");
-        string prefs = StartWith("");
+        Start();
         int coins = DataCtrl.Instance.GetSignInCoins();
-        string shown = GameSession.Run("click Canvas/DailyObject OnBtnDailys\nwait 0.5\nshow");
+        string shown = Run("click Canvas/DailyObject OnBtnDailys\nwait 0.5\nshow");
         Assert.Contains("Canvas/DailyObject/dayText: Day 1", shown);
         Assert.Contains("Canvas/DailyObject/awardText: X " + coins, shown);
 
-        shown = GameSession.Run("click Canvas/DailyObject OnBtnSignIn\nshow");
+        shown = Run("click Canvas/DailyObject OnBtnSignIn\nshow");
         Assert.Contains("Canvas/gameCoins: " + coins, shown);
         Assert.Contains("Canvas/DailyObject/dayText: Day 2", shown);
         Assert.Contains("Canvas/DailyObject/signText: Signed in today", shown);
-        Assert.Contains("DailyReward i 1", Saved(prefs));
-        Assert.Contains("LastSignInTime s " + today, Saved(prefs));
-        Assert.Contains("CoinsAmount i " + coins, Saved(prefs));
+        Assert.Equal("1", Saved("DailyReward"));
+        Assert.Equal(today, Saved("LastSignInTime"));
+        Assert.Equal(coins.ToString(), Saved("CoinsAmount"));
 
-        GameSession.Run("click Canvas/DailyObject OnBtnSignIn");
+        Run("click Canvas/DailyObject OnBtnSignIn");
         Assert.Equal(1, DataCtrl.Instance.dailyReward);
         Assert.Equal(coins, DataCtrl.Instance.coinsAmount);
 
-        GameSession.Run("press 500 500 Canvas/DailyObject\nrelease\nwait 0.5");
+        Run("press 500 500 Canvas/DailyObject\nrelease\nwait 0.5");
         Assert.False(Commands.Find("Canvas/DailyObject").activeSelf);
     }
 
     [Fact]
     public void SignInCountUnlocksVehiclesAndSkinsOfUnlockTypeOneOnlyWhenReached()
     {
-        StartWith("DailyReward i 2\nLastSignInTime s 2000-01-01\n");
-        GameSession.Run("click Canvas/DailyObject OnBtnDailys\nwait 0.5\nclick Canvas/DailyObject OnBtnSignIn");
+        Start(Prefs("DailyReward i 2\nLastSignInTime s 2000-01-01\n"));
+        Run("click Canvas/DailyObject OnBtnDailys\nwait 0.5\nclick Canvas/DailyObject OnBtnSignIn");
         DataCtrl data = DataCtrl.Instance;
         Assert.Equal(1, data.GetSceneState(1));
         Assert.Equal(DataCtrl.CARSTATE.UNLOCK, data.GetCarState(1));
