@@ -129,19 +129,8 @@ public class Boss : MonoBehaviour
         skillTime = Time.time;
         skillDuration = DataCtrl.Instance.bossConfigs[bossId].param2;
         GameObject.Find("Canvas").GetComponent<UICtrl>().CreateBuff(skill);
-        if (skill == BuffType.PROTECT)
-        {
-            SetShield(true);
-        }
-        else if (skill == BuffType.SMALL || skill == BuffType.BIG)
-        {
-            SetScaled(true);
-        }
-        else if (skill == BuffType.SLOW)
-        {
-            SetSlowed(true);
-        }
-        else if (skill == BuffType.SATELLITE)
+        SetEffect(true);
+        if (skill == BuffType.SATELLITE)
         {
             // The satellites wait param1 seconds and then move param2 seconds, so the use lasts
             // their life.
@@ -198,26 +187,36 @@ public class Boss : MonoBehaviour
             transform.position = p;
         }
 
-        if (Time.time - skillTime >= skillDuration)
+        // The Set ending an effect ends the use; MOVE and SATELLITE, with none, end here. The
+        // satellites live on by their own timers.
+        if (Time.time - skillTime >= skillDuration && !SetEffect(false))
         {
-            if (skill == BuffType.PROTECT)
-            {
-                SetShield(false);
-            }
-            else if (skill == BuffType.SMALL || skill == BuffType.BIG)
-            {
-                SetScaled(false);
-            }
-            else if (skill == BuffType.SLOW)
-            {
-                SetSlowed(false);
-            }
-            else
-            {
-                // MOVE and SATELLITE end here; the satellites live on by their own timers.
-                ParticlePool.Instance.ReleaseSatellite();
-                EndSkill();
-            }
+            ParticlePool.Instance.ReleaseSatellite();
+            EndSkill();
         }
+    }
+
+    /// <summary>
+    /// Turns the skill's effect on or off; false for a skill without one (MOVE, SATELLITE).
+    /// </summary>
+    bool SetEffect(bool on)
+    {
+        if (skill == BuffType.PROTECT)
+        {
+            SetShield(on);
+        }
+        else if (skill == BuffType.SMALL || skill == BuffType.BIG)
+        {
+            SetScaled(on);
+        }
+        else if (skill == BuffType.SLOW)
+        {
+            SetSlowed(on);
+        }
+        else
+        {
+            return false;
+        }
+        return true;
     }
 }
