@@ -118,14 +118,7 @@ public class AdOfferTests
     [Fact]
     public void OfflineRewardDoubledThroughTheAd()
     {
-        // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
-        DateTime before = DateTime.Now;
-        Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o") + "\n"));
-        int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
-        string shown = Text("Canvas/OfflinePanel/offlineCoin");
-        Assert.StartsWith("X ", shown);
-        int coins = int.Parse(shown.Substring(2));
-        Assert.InRange(coins, 100, away);
+        int coins = StartAwayAndReadOfflineCoins();
         Run("click Canvas/OfflinePanel BtnGetOfflineCoins true\nwait 0.1");
         Assert.Equal((2 * coins).ToString(), Saved(DataObject.COINSAMOUNT));
         Assert.False(On("Canvas/OfflinePanel"));

@@ -191,14 +191,7 @@ public class ClassicRoundTests
     [Fact]
     public void OfflineRewardForTimeAwayCollectedRefreshesUpgradePage()
     {
-        // Away 100 s, or more if the start itself took over a second: 1 coin a second at level 0.
-        DateTime before = DateTime.Now;
-        Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o")));
-        int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
-        string shown = Text("Canvas/OfflinePanel/offlineCoin");
-        Assert.StartsWith("X ", shown);
-        int coins = int.Parse(shown.Substring(2));
-        Assert.InRange(coins, 100, away);
+        int coins = StartAwayAndReadOfflineCoins();
         Run("click Canvas/StartObject/UpgradeObject OnBtnUpgrade 0");
         Assert.Equal(Lang.notEnoughCoins, Text("Canvas/StartObject/UpgradeObject/tips"));
         Run("click Canvas/OfflinePanel BtnGetOfflineCoins false");

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
+using Xunit;
 
 /// <summary>
 /// Starts the game as play/ does, on a fresh PlayerPrefs file (or a given one, to test what lasts
@@ -55,6 +56,22 @@ public static class GameSession
     {
         string line = File.ReadAllLines(Host.PrefsPath).FirstOrDefault(l => l.StartsWith(key + "\t"));
         return line == null ? null : line.Split('\t')[2];
+    }
+
+    /// <summary>
+    /// Starts 100 s after the last run (more if the start itself took over a second) and returns the
+    /// offline coins offered: 1 a second at level 0.
+    /// </summary>
+    public static int StartAwayAndReadOfflineCoins()
+    {
+        DateTime before = DateTime.Now;
+        Start(Prefs("LastOfflineTime s " + before.AddSeconds(-100).ToString("o")));
+        int away = 100 + (int)(DateTime.Now - before).TotalSeconds;
+        string shown = Text("Canvas/OfflinePanel/offlineCoin");
+        Assert.StartsWith("X ", shown);
+        int coins = int.Parse(shown.Substring(2));
+        Assert.InRange(coins, 100, away);
+        return coins;
     }
 
     public static string Text(string path) { return Commands.Find(path).GetComponent<Text>().text; }
