@@ -141,15 +141,11 @@ public static class Commands
     /// </summary>
     public static GameObject Find(string path)
     {
-        string[] names = path.Trim('/').Split('/');
+        string[] names = path.Trim('/').Split('/', 2);
         foreach (GameObject root in Host.AllObjects.Where(o => o.transform.parent == null && o.name == names[0])
             .OrderBy(o => o.activeSelf ? 0 : 1))
         {
-            Transform t = root.transform;
-            for (int i = 1; i < names.Length && t != null; i++)
-            {
-                t = t.Find(names[i]);
-            }
+            Transform t = names.Length == 1 ? root.transform : root.transform.Find(names[1]);
             if (t != null)
             {
                 return t.gameObject;
