@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -252,7 +253,7 @@ public class BossCtrl : MonoBehaviour {
                 timeCount += enemyInterval;
                 if (timeCount >= totalTime) {
                     timeCount = 0;
-                    nextEnemy = Time.time + float.Parse(DataCtrl.Instance.commonData.bossCommSkillTime);
+                    nextEnemy = Time.time + float.Parse(DataCtrl.Instance.commonData.bossCommSkillTime, CultureInfo.InvariantCulture);
                     RandBossSkill();
 
                     bossEnemyStage ++;

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 
@@ -16,7 +17,7 @@ public class Bullet : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        speed = float.Parse(DataCtrl.Instance.commonData.bulletSpeed);
+        speed = float.Parse(DataCtrl.Instance.commonData.bulletSpeed, CultureInfo.InvariantCulture);
     }
 
     public void Init(float tPosX, Vector3 initPos, float scale)

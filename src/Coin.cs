@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -33,7 +34,7 @@ public class Coin : MonoBehaviour
     {
         // The stay time is read in seconds from config each frame; a coin still in its collect
         // flight can be hidden by this timeout.
-        if (Time.time - time > float.Parse(DataCtrl.Instance.commonData.coinsStayTime))
+        if (Time.time - time > float.Parse(DataCtrl.Instance.commonData.coinsStayTime, CultureInfo.InvariantCulture))
         {
             gameObject.SetActive(false);
         }

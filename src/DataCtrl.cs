@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using LitJson;
 using UnityEngine;
 using DG.Tweening;
@@ -518,7 +519,7 @@ public class DataCtrl
      */
     private void ReadFirePower()
     {
-        // float.Parse reads with the current culture's number format.
+        // The tables write decimals with a dot, so float.Parse reads them with the invariant culture.
         TextAsset he = Resources.Load<TextAsset>("FirePower");
         string[] value = he.text.Split(new char[] { '\r', '\n' }, System.StringSplitOptions.RemoveEmptyEntries);
         for (int i = 1; i < value.Length; i++)
@@ -526,7 +527,7 @@ public class DataCtrl
             FirePower power;
             string[] s = value[i].Split(',');
             power.level = int.Parse(s[0]);
-            power.power = float.Parse(s[1]);
+            power.power = float.Parse(s[1], CultureInfo.InvariantCulture);
             power.cost = int.Parse(s[2]);
             firePowers.Add(power);
         }
@@ -544,7 +545,7 @@ public class DataCtrl
             CoinsUpgrade coinsUpgrade;
             string[] s = value[i].Split(',');
             coinsUpgrade.level = int.Parse(s[0]);
-            coinsUpgrade.bonus = float.Parse(s[1]);
+            coinsUpgrade.bonus = float.Parse(s[1], CultureInfo.InvariantCulture);
             coinsUpgrade.cost = int.Parse(s[2]);
             coinsUpgrades.Add(coinsUpgrade);
         }
@@ -562,7 +563,7 @@ public class DataCtrl
             OfflineCoins offlineCoin;
             string[] s = value[i].Split(',');
             offlineCoin.level = int.Parse(s[0]);
-            offlineCoin.bonus = float.Parse(s[1]);
+            offlineCoin.bonus = float.Parse(s[1], CultureInfo.InvariantCulture);
             offlineCoin.cost = int.Parse(s[2]);
             offlineCoins.Add(offlineCoin);
         }
@@ -620,15 +621,15 @@ public class DataCtrl
             carsList.type = int.Parse(s[1]);
             carsList.parm1 = int.Parse(s[2]);
             carsList.desc = s[3];
-            carsList.shape_level = float.Parse(s[4]);
-            carsList.gold_level = float.Parse(s[5]);
-            carsList.parm2 = float.Parse(s[6]);
-            carsList.parm3 = float.Parse(s[7]);
-            carsList.parm4 = float.Parse(s[8]);
-            carsList.parm5 = float.Parse(s[9]);
-            carsList.parm6 = float.Parse(s[10]);
-            carsList.parm7 = float.Parse(s[11]);
-            carsList.parm8 = float.Parse(s[12]);
+            carsList.shape_level = float.Parse(s[4], CultureInfo.InvariantCulture);
+            carsList.gold_level = float.Parse(s[5], CultureInfo.InvariantCulture);
+            carsList.parm2 = float.Parse(s[6], CultureInfo.InvariantCulture);
+            carsList.parm3 = float.Parse(s[7], CultureInfo.InvariantCulture);
+            carsList.parm4 = float.Parse(s[8], CultureInfo.InvariantCulture);
+            carsList.parm5 = float.Parse(s[9], CultureInfo.InvariantCulture);
+            carsList.parm6 = float.Parse(s[10], CultureInfo.InvariantCulture);
+            carsList.parm7 = float.Parse(s[11], CultureInfo.InvariantCulture);
+            carsList.parm8 = float.Parse(s[12], CultureInfo.InvariantCulture);
             carLists.Add(carsList);
         }
     }
@@ -650,7 +651,7 @@ public class DataCtrl
             stageList.parm2 = int.Parse(s[3]);
             stageList.sceneId = int.Parse(s[4]);
             stageList.degree = int.Parse(s[5]);
-            stageList.hardRate = float.Parse(s[6]);
+            stageList.hardRate = float.Parse(s[6], CultureInfo.InvariantCulture);
             stageLists.Add(stageList);
         }
     }
@@ -668,9 +669,9 @@ public class DataCtrl
             string[] s = value[i].Split(',');
             bossConfig.bossId = int.Parse(s[0]);
             bossConfig.skillType = int.Parse(s[1]);
-            bossConfig.cd = float.Parse(s[2]);
-            bossConfig.param1 = float.Parse(s[3]);
-            bossConfig.param2 = float.Parse(s[4]);
+            bossConfig.cd = float.Parse(s[2], CultureInfo.InvariantCulture);
+            bossConfig.param1 = float.Parse(s[3], CultureInfo.InvariantCulture);
+            bossConfig.param2 = float.Parse(s[4], CultureInfo.InvariantCulture);
             bossConfigs.Add(bossConfig);
         }
     }
@@ -688,11 +689,11 @@ public class DataCtrl
             string[] s = value[i].Split(',');
             ball.ballId = int.Parse(s[0]);
             ball.ballType = int.Parse(s[1]);
-            ball.lowRate = float.Parse(s[2]);
-            ball.highRate = float.Parse(s[3]);
-            ball.time = float.Parse(s[4]);
-            ball.param1 = float.Parse(s[5]);
-            ball.param2 = float.Parse(s[6]);
+            ball.lowRate = float.Parse(s[2], CultureInfo.InvariantCulture);
+            ball.highRate = float.Parse(s[3], CultureInfo.InvariantCulture);
+            ball.time = float.Parse(s[4], CultureInfo.InvariantCulture);
+            ball.param1 = float.Parse(s[5], CultureInfo.InvariantCulture);
+            ball.param2 = float.Parse(s[6], CultureInfo.InvariantCulture);
             bonusBalls.Add(ball);
         }
     }
@@ -710,11 +711,11 @@ public class DataCtrl
             string[] s = value[i].Split(',');
             skill.skillId = int.Parse(s[0]);
             skill.skillType = int.Parse(s[1]);
-            skill.time = float.Parse(s[2]);
-            skill.lowRate = float.Parse(s[3]);
-            skill.highRate = float.Parse(s[4]);
-            skill.param1 = float.Parse(s[5]);
-            skill.param2 = float.Parse(s[6]);
+            skill.time = float.Parse(s[2], CultureInfo.InvariantCulture);
+            skill.lowRate = float.Parse(s[3], CultureInfo.InvariantCulture);
+            skill.highRate = float.Parse(s[4], CultureInfo.InvariantCulture);
+            skill.param1 = float.Parse(s[5], CultureInfo.InvariantCulture);
+            skill.param2 = float.Parse(s[6], CultureInfo.InvariantCulture);
             bossSkills.Add(skill);
         }
     }
@@ -733,15 +734,15 @@ public class DataCtrl
             endless.stage = int.Parse(s[0]);
             endless.type = int.Parse(s[1]);
             endless.number = int.Parse(s[2]);
-            endless.maxNumRate = float.Parse(s[3]);
-            endless.dpsRate = float.Parse(s[4]);
-            endless.propRate = float.Parse(s[5]);
-            endless.smallRate = float.Parse(s[6]);
-            endless.middleRate = float.Parse(s[7]);
-            endless.largeRate = float.Parse(s[8]);
+            endless.maxNumRate = float.Parse(s[3], CultureInfo.InvariantCulture);
+            endless.dpsRate = float.Parse(s[4], CultureInfo.InvariantCulture);
+            endless.propRate = float.Parse(s[5], CultureInfo.InvariantCulture);
+            endless.smallRate = float.Parse(s[6], CultureInfo.InvariantCulture);
+            endless.middleRate = float.Parse(s[7], CultureInfo.InvariantCulture);
+            endless.largeRate = float.Parse(s[8], CultureInfo.InvariantCulture);
             endless.enemyTotal = int.Parse(s[9]);
-            endless.enemyInterval = float.Parse(s[10]);
-            endless.bounceBallRate = float.Parse(s[11]);
+            endless.enemyInterval = float.Parse(s[10], CultureInfo.InvariantCulture);
+            endless.bounceBallRate = float.Parse(s[11], CultureInfo.InvariantCulture);
             endlessStages.Add(endless);
         }
     }
@@ -759,10 +760,10 @@ public class DataCtrl
             string[] s = value[i].Split(',');
             endless.propId = int.Parse(s[0]);
             endless.type = int.Parse(s[1]);
-            endless.parm1 = float.Parse(s[2]);
-            endless.parm2 = float.Parse(s[3]);
-            endless.rate = float.Parse(s[4]);
-            endless.rateSpecial = float.Parse(s[5]);
+            endless.parm1 = float.Parse(s[2], CultureInfo.InvariantCulture);
+            endless.parm2 = float.Parse(s[3], CultureInfo.InvariantCulture);
+            endless.rate = float.Parse(s[4], CultureInfo.InvariantCulture);
+            endless.rateSpecial = float.Parse(s[5], CultureInfo.InvariantCulture);
             endlessProps.Add(endless);
         }
     }
@@ -781,10 +782,10 @@ public class DataCtrl
             ball.bounceId = int.Parse(s[0]);
             ball.type = int.Parse(s[1]);
             ball.times = int.Parse(s[2]);
-            ball.rate = float.Parse(s[3]);
-            ball.reward = float.Parse(s[4]);
-            ball.lowRate = float.Parse(s[5]);
-            ball.highRate = float.Parse(s[6]);
+            ball.rate = float.Parse(s[3], CultureInfo.InvariantCulture);
+            ball.reward = float.Parse(s[4], CultureInfo.InvariantCulture);
+            ball.lowRate = float.Parse(s[5], CultureInfo.InvariantCulture);
+            ball.highRate = float.Parse(s[6], CultureInfo.InvariantCulture);
             bounceBalls.Add(ball);
         }
     }
@@ -802,7 +803,7 @@ public class DataCtrl
             string[] s = value[i].Split(',');
             chest.rewardId = int.Parse(s[0]);
             chest.type = int.Parse(s[1]);
-            chest.rate = float.Parse(s[2]);
+            chest.rate = float.Parse(s[2], CultureInfo.InvariantCulture);
             chestRewards.Add(chest);
         }
     }
@@ -887,7 +888,7 @@ public class DataCtrl
         float num = 0;
         if(currentMode == 0)
         {
-            num = GetDps() * float.Parse(commonData.dpsRate) * (1 + (stageLists[currentStage].degree - 1) * float.Parse(commonData.totalNumParm));
+            num = GetDps() * float.Parse(commonData.dpsRate, CultureInfo.InvariantCulture) * (1 + (stageLists[currentStage].degree - 1) * float.Parse(commonData.totalNumParm, CultureInfo.InvariantCulture));
         }
         else if(currentMode == 1)
         {
@@ -937,7 +938,7 @@ public class DataCtrl
     {
         // Needs an active GameObject named "BossObject" carrying BossCtrl. Otherwise
         // GameObject.Find returns null and this throws.
-        return 1 + (GameObject.Find("BossObject").GetComponent<BossCtrl>().GetBossEnemyStage() - 1) * float.Parse(commonData.bossEnemyParm);
+        return 1 + (GameObject.Find("BossObject").GetComponent<BossCtrl>().GetBossEnemyStage() - 1) * float.Parse(commonData.bossEnemyParm, CultureInfo.InvariantCulture);
     }
 
     #endregion
@@ -1216,11 +1217,11 @@ public class DataCtrl
         float coins = 0;
         if(currentMode == 0)
         {
-            coins = num * float.Parse(commonData.coinsCountRate) * coinsUpgrades[coinsUpgradeLv].bonus * (1 + (carLists[selectedTank].gold_level - 3) * 0.05f);
+            coins = num * float.Parse(commonData.coinsCountRate, CultureInfo.InvariantCulture) * coinsUpgrades[coinsUpgradeLv].bonus * (1 + (carLists[selectedTank].gold_level - 3) * 0.05f);
         }
         else if(currentMode == 1)
         {
-            coins = num * float.Parse(commonData.coinsCountRateEndless) * coinsUpgrades[coinsUpgradeLv].bonus * (1 + (carLists[selectedTank].gold_level - 3) * 0.05f);
+            coins = num * float.Parse(commonData.coinsCountRateEndless, CultureInfo.InvariantCulture) * coinsUpgrades[coinsUpgradeLv].bonus * (1 + (carLists[selectedTank].gold_level - 3) * 0.05f);
         }
         return coins;
     }

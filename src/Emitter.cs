@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -43,7 +44,7 @@ public class Emitter : MonoBehaviour
     void Start()
     {
         ShowSelectedTank();
-        speed = float.Parse(DataCtrl.Instance.commonData.emitterMoveSpeed);
+        speed = float.Parse(DataCtrl.Instance.commonData.emitterMoveSpeed, CultureInfo.InvariantCulture);
     }
 
     public GameObject GetSelectedTank()
@@ -187,7 +188,7 @@ public class Emitter : MonoBehaviour
     
     public void ResetSpeedScale()
     {
-        speed = float.Parse(DataCtrl.Instance.commonData.emitterMoveSpeed);
+        speed = float.Parse(DataCtrl.Instance.commonData.emitterMoveSpeed, CultureInfo.InvariantCulture);
     }
 
     public void SetSafeStatus(bool safe)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using DG.Tweening;
 
@@ -56,7 +57,7 @@ public class Enemy : MonoBehaviour
         {
             // Splits the DPS-based range into one band per colour; with 8 colours and a band of
             // 10, a value of 25 picks colour 2.
-            float enemyColorDps = DataCtrl.Instance.GetDps() * float.Parse(DataCtrl.Instance.commonData.normalDpsRate) / enemyColors.Length;
+            float enemyColorDps = DataCtrl.Instance.GetDps() * float.Parse(DataCtrl.Instance.commonData.normalDpsRate, CultureInfo.InvariantCulture) / enemyColors.Length;
             int colorLvInt = Mathf.FloorToInt(currInt / enemyColorDps);
             // Values past the last band stay on the final colour instead of indexing beyond the
             // array.
@@ -220,7 +221,7 @@ public class Enemy : MonoBehaviour
                     }
                 }
                 // Roll against commonData.coinsBaojiRate, a fraction from 0 to 1, for extra coins.
-                bool extra = Random.Range(0f, 100f) / 100f < float.Parse(DataCtrl.Instance.commonData.coinsBaojiRate);
+                bool extra = Random.Range(0f, 100f) / 100f < float.Parse(DataCtrl.Instance.commonData.coinsBaojiRate, CultureInfo.InvariantCulture);
                 GameObject.Find("ScriptsMgr").GetComponent<MyGame>().createCoins(coinNum, transform.position, extra);
                 ParticlePool.Instance.SetCoinsExtra(extra);
                 GameObject boom = ParticlePool.Instance.GetPooledObject(transform.position, 2, eData.size);

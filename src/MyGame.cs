@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
@@ -81,7 +82,7 @@ public class MyGame : MonoBehaviour
 	{
 		if(DataCtrl.Instance.currentMode == (int)GameMode.CLASSIC)
 		{
-			enemyInterval = float.Parse(DataCtrl.Instance.commonData.enemyInterval);
+			enemyInterval = float.Parse(DataCtrl.Instance.commonData.enemyInterval, CultureInfo.InvariantCulture);
 		}
 		else if(DataCtrl.Instance.currentMode == (int)GameMode.ENDLESS)
 		{
@@ -110,7 +111,7 @@ public class MyGame : MonoBehaviour
             // than 5 num are live, or the classic level quota is reached.
             if((this.enemyNumAmount >= DataCtrl.Instance.GetTotalEnemyNumLimit()) || 
             	(this.enemyAmount >= DataCtrl.Instance.GetMaxActiveLimit()) || 
-            	((Time.time - this.enemyPeriod < float.Parse(DataCtrl.Instance.commonData.enemyPeriod)) && (this.enemyNumAmount > 5)) ||
+            	((Time.time - this.enemyPeriod < float.Parse(DataCtrl.Instance.commonData.enemyPeriod, CultureInfo.InvariantCulture)) && (this.enemyNumAmount > 5)) ||
             	((DataCtrl.Instance.currentMode == (int)GameMode.CLASSIC) && GameObject.Find("Canvas").GetComponent<UICtrl>().IsReachLvAmount()))
             {
                 return;
@@ -123,14 +124,14 @@ public class MyGame : MonoBehaviour
             int direction = UnityEngine.Random.Range(-10, 10) >= 0 ? 1 : -1;
             // x sits at half the screen width on the chosen side; y is a configured fraction of
             // half the screen height.
-            enemyData.initPos = new Vector3(UtilsCtrl.Instance.screenEdge.width * 0.5f * direction, UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initHeight[0]), float.Parse(DataCtrl.Instance.commonData.initHeight[1])) * 0.5f * UtilsCtrl.Instance.screenEdge.height, UtilsCtrl.Instance.screenEdge.gamePosZ);
+            enemyData.initPos = new Vector3(UtilsCtrl.Instance.screenEdge.width * 0.5f * direction, UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initHeight[0], CultureInfo.InvariantCulture), float.Parse(DataCtrl.Instance.commonData.initHeight[1], CultureInfo.InvariantCulture)) * 0.5f * UtilsCtrl.Instance.screenEdge.height, UtilsCtrl.Instance.screenEdge.gamePosZ);
             enemyData.size = UtilsCtrl.Instance.GetEnemySize();
             enemyData.num = UtilsCtrl.Instance.GetEnemyNum(this.enemyTotal, enemyData.isBounce, enemyData.size, -1, (int)NormalEnemy.NORMAL);
-            enemyData.moveDis = UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.moveDis[0]), float.Parse(DataCtrl.Instance.commonData.moveDis[1])) * UtilsCtrl.Instance.screenEdge.width;
-            enemyData.rSpeed = new Vector3(0.0f, direction * UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0]), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1])), 0.0f);
+            enemyData.moveDis = UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.moveDis[0], CultureInfo.InvariantCulture), float.Parse(DataCtrl.Instance.commonData.moveDis[1], CultureInfo.InvariantCulture)) * UtilsCtrl.Instance.screenEdge.width;
+            enemyData.rSpeed = new Vector3(0.0f, direction * UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0], CultureInfo.InvariantCulture), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1], CultureInfo.InvariantCulture)), 0.0f);
             // The horizontal speed has the opposite sign to the spawn side, so the ball moves
             // inward.
-            enemyData.hSpeed = new Vector3(-direction * float.Parse(DataCtrl.Instance.commonData.initVelocityX), 0.0f, 0.0f);
+            enemyData.hSpeed = new Vector3(-direction * float.Parse(DataCtrl.Instance.commonData.initVelocityX, CultureInfo.InvariantCulture), 0.0f, 0.0f);
             enemyData.isBossEnemy = false;
             enemyData.enemyId = (int)NormalEnemy.NORMAL;
             enemyData.bounceTimes = DataCtrl.Instance.bounceBalls[enemyData.size].times;
@@ -194,8 +195,8 @@ public class MyGame : MonoBehaviour
             }    
             
             enemyData.moveDis = 1f / 5 * UtilsCtrl.Instance.screenEdge.width;
-            enemyData.rSpeed = new Vector3(0.0f, bossEnemyDirection * UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0]), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1])), 0.0f);
-            enemyData.hSpeed = new Vector3(-bossEnemyDirection * float.Parse(DataCtrl.Instance.commonData.initVelocityX), 0.0f, 0.0f);
+            enemyData.rSpeed = new Vector3(0.0f, bossEnemyDirection * UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0], CultureInfo.InvariantCulture), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1], CultureInfo.InvariantCulture)), 0.0f);
+            enemyData.hSpeed = new Vector3(-bossEnemyDirection * float.Parse(DataCtrl.Instance.commonData.initVelocityX, CultureInfo.InvariantCulture), 0.0f, 0.0f);
             enemyData.isBossEnemy = true;
             enemyData.bounceTimes = 0;
 
@@ -227,7 +228,7 @@ public class MyGame : MonoBehaviour
         enemyData.num = Mathf.Ceil(num * 0.5f);
         enemyData.size = size - 1;
         enemyData.moveDis = 0f;
-        enemyData.rSpeed = new Vector3(0.0f, UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0]), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1])), 0.0f);
+        enemyData.rSpeed = new Vector3(0.0f, UnityEngine.Random.Range(float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[0], CultureInfo.InvariantCulture), float.Parse(DataCtrl.Instance.commonData.initAngularVelocityY[1], CultureInfo.InvariantCulture)), 0.0f);
         float y = 0f;
         // Children of a ball above the centre line get a fixed upward push of 0.5. Lower balls get
         // a push of -y + 0.7, which grows the lower they are, so they bounce back up.
@@ -239,7 +240,7 @@ public class MyGame : MonoBehaviour
         {
         	y = -pos.y + 0.7f;
         }
-        enemyData.hSpeed = new Vector3(-float.Parse(DataCtrl.Instance.commonData.initVelocityX), y, 0.0f);
+        enemyData.hSpeed = new Vector3(-float.Parse(DataCtrl.Instance.commonData.initVelocityX, CultureInfo.InvariantCulture), y, 0.0f);
         
         GameObject obj = EnemysPool.Instance.GetPooledObject(enemyData.size);
         if(obj != null)
@@ -257,7 +258,7 @@ public class MyGame : MonoBehaviour
         // enemyData is a local object reused for the second child. This relies on Init not keeping
         // a reference that would see these changes.
         enemyData.rSpeed *= -1f;
-        enemyData.hSpeed = new Vector3(float.Parse(DataCtrl.Instance.commonData.initVelocityX), y, 0.0f);
+        enemyData.hSpeed = new Vector3(float.Parse(DataCtrl.Instance.commonData.initVelocityX, CultureInfo.InvariantCulture), y, 0.0f);
         GameObject obj2 = EnemysPool.Instance.GetPooledObject(enemyData.size);
         if(obj2 != null)
         {
@@ -279,7 +280,7 @@ public class MyGame : MonoBehaviour
     	float coinsNum = DataCtrl.Instance.GetCoins(num);
         if(extra)
         {
-            coinsNum *= float.Parse(DataCtrl.Instance.commonData.coinsExtraRate);
+            coinsNum *= float.Parse(DataCtrl.Instance.commonData.coinsExtraRate, CultureInfo.InvariantCulture);
         }
         
         int CoinsInt = Mathf.CeilToInt(coinsNum);

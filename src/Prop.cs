@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -16,7 +17,7 @@ public class Prop : MonoBehaviour {
 
 	void Update () {
 	    // The stay time is parsed from config text every frame.
-	    if((Time.time - time) > float.Parse(DataCtrl.Instance.commonData.coinsStayTime))
+	    if((Time.time - time) > float.Parse(DataCtrl.Instance.commonData.coinsStayTime, CultureInfo.InvariantCulture))
 	    {
 	        gameObject.SetActive(false);
 	    }

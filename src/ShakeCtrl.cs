@@ -60,7 +60,7 @@ public class ShakeCtrl : MonoBehaviour
         if (tf != null)
         {
             tf.position = pos;
-            var twen = tf.DOShakePosition(0.3f, shakeStrength, 10);
+            var twen = tf.DOShakePosition(0.3f, shakeStrength, vibrato);
             twen.onComplete = delegate () {
                 tf.position = pos;
             };
@@ -70,6 +70,10 @@ public class ShakeCtrl : MonoBehaviour
 	public void clear()
 	{
 		DG.Tweening.DOTween.Clear ();
+		// Clear runs no shake's reset callback, so the shaken transforms go back here.
+		MainCamera.position = cameraPos;
+		Bg.position = bgPos;
+		Platform.position = frontPos;
 	}
     #endregion
 

@@ -463,8 +463,9 @@ public class UICtrl : MonoBehaviour
         RefreshStage();
 
         // IsReachLvAmount runs first and, in endless mode, advances the stage itself, so the
-        // currentMode check after it does not prevent that side effect.
-        if (IsReachLvAmount() == true && enemyKilledAmount >= enemySmallAmount && DataCtrl.Instance.currentMode == 0)
+        // currentMode check after it does not prevent that side effect. While the level-up text
+        // is tweening, further kills start no second sequence.
+        if (IsReachLvAmount() == true && enemyKilledAmount >= enemySmallAmount && DataCtrl.Instance.currentMode == 0 && !levelUp.transform.DOIsTweening())
         {
             // After the first stage clear, later endless entries take the reinitializing path in
             // SetLevelInfo instead of redrawing the life bar.
@@ -476,8 +477,7 @@ public class UICtrl : MonoBehaviour
             levelUp.transform.localPosition = new Vector3(levelUp.transform.localPosition.x, -200, levelUp.transform.localPosition.z);
             levelUp.gameObject.SetActive(true);
             // The text rises from -200 to 0 in 0.5s, holds for 1s, then leaves to 300 in 0.5s.
-            // Counters reset and the stage advances only after these 2s, so kills made during them
-            // still add up.
+            // Counters reset and the stage advances once, after these 2s.
             DOTween.Sequence()
             .Append(levelUp.transform.DOLocalMoveY(0, 0.5f))         //上滑
             .Append(levelUp.transform.DOLocalMoveY(0, 1.0f))         //停留
@@ -488,7 +488,7 @@ public class UICtrl : MonoBehaviour
                 enemyKilledAmount = 0;
                 enemySmallAmount = 0;
                 GotoNextStage();
-            }).Play();
+            }).SetTarget(levelUp.transform).Play();
         }
     }
 
@@ -630,6 +630,9 @@ public class UICtrl : MonoBehaviour
         }
         if (buff != null)
         {
+            // This completes the sequences left on the shared card by an earlier pickup, so that
+            // pickup's slot starts now and its sequences cannot move or hide this pickup's card.
+            buffInstance.transform.DOKill(true);
             // The single card is reused, so its transform is reset for each pickup. It starts 600
             // units below its parent.
             buffInstance.transform.localPosition = new Vector3(0, -600, 0);
@@ -641,13 +644,12 @@ public class UICtrl : MonoBehaviour
             buffInstance.transform.GetChild(0).GetComponent<Text>().text = buffDescript;
             buffInstance.SetActive(true);
 
-            // This stops tweens left on the shared card by an earlier pickup.
-            buffInstance.transform.DOKill();
             // Both sequences use unscaled time, so the pickup still plays while timeScale is zero.
             // This one grows the card to 1.05 over 1s, then moves it into its slot in 0.1s.
             DOTween.Sequence()
             .Append(buffInstance.transform.DOScale(1.05f, 1f))
             .Append(buffInstance.transform.DOLocalMove(buff.transform.localPosition, 0.1f))
+            .SetTarget(buffInstance.transform)
             .Play()
             .SetUpdate(true);
             // This runs alongside the sequence above. The 1s move to the card's current position
@@ -661,6 +663,7 @@ public class UICtrl : MonoBehaviour
                 buff.GetComponent<Buff>().Init();
                 buffInstance.SetActive(false);
             })
+            .SetTarget(buffInstance.transform)
             .Play()
             .SetUpdate(true);
         }

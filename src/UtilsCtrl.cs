@@ -182,17 +182,17 @@ public class UtilsCtrl : MonoBehaviour
         }
         else if (total < DataCtrl.Instance.commonData.initLowDpsBallCount)
         {
-            rate = float.Parse(DataCtrl.Instance.commonData.initDpsRate);
+            rate = float.Parse(DataCtrl.Instance.commonData.initDpsRate, CultureInfo.InvariantCulture);
         }
         else
         {
             float hardRate = DataCtrl.Instance.stageLists[DataCtrl.Instance.currentStage].hardRate;
             if (DataCtrl.Instance.currentMode == (int)GameMode.ENDLESS)
             {
-                hardRate = float.Parse(DataCtrl.Instance.commonData.hardRate);
+                hardRate = float.Parse(DataCtrl.Instance.commonData.hardRate, CultureInfo.InvariantCulture);
             }
             string dpsRate = UnityEngine.Random.Range(0f, 1f) < hardRate ? DataCtrl.Instance.commonData.hardDpsRate : DataCtrl.Instance.commonData.normalDpsRate;
-            rate = float.Parse(dpsRate);
+            rate = float.Parse(dpsRate, CultureInfo.InvariantCulture);
         }
         return Mathf.Ceil(DataCtrl.Instance.GetDps() * rate);
     }

@@ -92,6 +92,8 @@ namespace DG.Tweening
     {
         // Parts not finished yet; the first one is running.
         internal List<Tween> parts = new List<Tween>();
+        // Set by SetTarget: IsTweening sees the whole sequence and DOKill kills it.
+        internal Transform target;
 
         public Sequence Append(Tween t)
         {
@@ -109,6 +111,12 @@ namespace DG.Tweening
         public Sequence OnComplete(TweenCallback action)
         {
             onComplete = action;
+            return this;
+        }
+
+        public Sequence SetTarget(object target)
+        {
+            this.target = target as Transform;
             return this;
         }
 
@@ -152,6 +160,10 @@ namespace DG.Tweening
 
         internal override bool Targets(Transform t)
         {
+            if (ReferenceEquals(target, t))
+            {
+                return true;
+            }
             foreach (Tween p in parts)
             {
                 if (p.Targets(t))
@@ -270,16 +282,24 @@ namespace DG.Tweening
             active.Add(t);
         }
 
-        internal static int Kill(Transform t)
+        // Kills the tweens and the sequences set to t (complete: first run to their end and call back);
+        // other sequences lose their parts tweening t.
+        internal static int Kill(Transform t, bool complete)
         {
             int n = 0;
             foreach (Tween tw in active.ToArray())
             {
-                if (tw is Tweener && tw.Targets(t))
+                if ((tw is Tweener || ReferenceEquals(((Sequence)tw).target, t)) && tw.Targets(t))
                 {
-                    tw.killed = true;
                     active.Remove(tw);
+                    float left;
+                    bool ended = complete && tw.Advance(float.MaxValue, out left);
+                    tw.killed = true;
                     n++;
+                    if (ended && tw.onComplete != null)
+                    {
+                        tw.onComplete();
+                    }
                 }
                 else if (tw is Sequence)
                 {
@@ -373,7 +393,7 @@ namespace DG.Tweening
 
         public static int DOKill(this Transform target, bool complete = false)
         {
-            return DOTween.Kill(target);
+            return DOTween.Kill(target, complete);
         }
 
         public static bool DOIsTweening(this Transform target, bool alsoCheckIfIsPlaying = false)

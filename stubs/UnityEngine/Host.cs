@@ -2,7 +2,6 @@
 // plus message dispatch by reflection and Object.Instantiate's deep copy.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Reflection;
 
@@ -37,14 +36,6 @@ namespace UnityEngine
             public bool down;
             public Vector3 pos;
             public GameObject ui;
-        }
-
-        static Host()
-        {
-            // Data files are parsed with float.Parse: keep number formats culture-free. The UI culture
-            // (Application.systemLanguage) is left as the process has it.
-            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
-            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         }
 
         static string DefaultPrefsPath()

@@ -142,6 +142,9 @@ public class ClassicRoundTests
         Run("press 540 1000");
         Play(30, () => On("Canvas/levelUp"));
         Assert.True(Text("Canvas/levelUp") == Lang.levelUp && Data.currentStage == 0);
+        // Two more kills while the text shows: the stage still advances once.
+        GameObject.Find("Canvas").GetComponent<UICtrl>().AddEnemyKilledAmount(false);
+        GameObject.Find("Canvas").GetComponent<UICtrl>().AddEnemyKilledAmount(false);
         Run("release\nwait 2");
         Assert.True(!On("Canvas/levelUp") && Saved("CurrentStage") == "1" && Stage == "230%" && Status == GameStatus.GAMING);
     }

@@ -64,7 +64,8 @@ public class DataLoadTests
     }
 
     // One row for each of DataCtrl's language choices: Simplified and Traditional Chinese, Korean,
-    // Japanese, and English for any other system language.
+    // Japanese, and English for any other system language. The device's number format (German
+    // writes 1,2) leaves the tables' decimals as they are written.
     [Theory]
     [InlineData("zh-CN", "scn")]
     [InlineData("zh-TW", "tcn")]
@@ -75,12 +76,13 @@ public class DataLoadTests
     {
         Start();
         typeof(DataCtrl).GetField("dataInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
-        CultureInfo.CurrentUICulture = new CultureInfo(culture);
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo(culture);
         DataCtrl.Instance.InitData();
-        CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = CultureInfo.InvariantCulture;
 
         JsonData text = JsonMapper.ToObject(Resource("language/" + file + ".json"));
         Assert.Equal((string)text["highestScore"], DataCtrl.Instance.localizationData.highestScore);
         Assert.Equal((string)text["warning"], DataCtrl.Instance.localizationData.warning);
+        Assert.Equal(1.2f, DataCtrl.Instance.firePowers[1].power);
     }
 }
